@@ -76,6 +76,12 @@ namespace UnityEngine
 			cInput.Reset();
 		}
 
+		/// <summary>A prefab: a GameObject kept out of the scene, for Instantiate to copy.</summary>
+		public static GameObject Prefab(string name) { return new GameObject(name) { isPrefab = true }; }
+
+		/// <summary>The scene's active objects, in the order they were made.</summary>
+		public static IEnumerable<GameObject> Objects { get { return all.FindAll(go => go.activeInHierarchy); } }
+
 		public static void Press(string input) { held.Add(input); }
 		public static void Release(string input) { if (held.Remove(input)) released.Add(input); }
 		public static void SetAxis(string axis, float value) { axes[axis] = value; }
