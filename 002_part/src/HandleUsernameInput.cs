@@ -32,6 +32,12 @@ public class HandleUsernameInput: MonoBehaviour
 	
 	void OnGUI () 
 	{
+		GUILayout.BeginVertical();
+		GUILayout.Label("Player name");
+		username = GUILayout.TextField(username);
+		enableScoreUploads = GUILayout.Toggle(enableScoreUploads, "Upload scores");
+		enableStatUploads = GUILayout.Toggle(enableStatUploads, "Upload statistics");
+		GUILayout.EndVertical();
 	}
 
 	void OnDestroy()

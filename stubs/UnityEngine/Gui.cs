@@ -42,8 +42,9 @@ namespace UnityEngine
 
 		public static bool Toggle(bool value, string text)
 		{
+			if (StandIn.clicks.Remove(text)) value = !value;
 			StandIn.gui.Add("toggle: [" + (value ? "x" : " ") + "] " + text);
-			return StandIn.clicks.Remove(text) ? !value : value;
+			return value;
 		}
 
 		public static string TextField(string text)
