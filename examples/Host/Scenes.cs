@@ -124,7 +124,8 @@ public static class Scenes
 		foreach (string name in new[] { "LevelNr", "player1ScoreText", "player1EnergyText", "player1StarText", "player1ShieldText", "pl1_nos_smarts", "pl1_nos_cannons",
 			"player1BonusScoreText", "player2ScoreText", "player2EnergyText", "player2StarText", "player2ShieldText", "pl2_nos_smarts", "pl2_nos_cannons",
 			"player2BonusScoreText", "OrigCounterText" })
-			GuiText(name, name.Contains("2") ? 0.8f : 0.1f, y -= 0.05f);
+			// OrigCounterText only anchors the countdown digits, which HandleBaseGrabUI draws while it is hidden.
+			GuiText(name, name.Contains("2") ? 0.8f : 0.1f, y -= 0.05f).enabled = name != "OrigCounterText";
 
 		GameObject grab = New("pfBaseGrabUI");
 		grab.AddComponent<GUIText>();
