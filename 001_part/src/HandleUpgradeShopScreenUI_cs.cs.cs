@@ -502,7 +502,7 @@ public class HandleUpgradeShopScreenUI : MonoBehaviour
 
 	/// <summary>
 	/// The sound on this object plays, then after 1 s the loading message plays, then after 2 more
-	/// seconds the "PLGen" scene loads.
+	/// seconds the "PlGen" scene loads.
 	/// </summary>
 	public virtual IEnumerator ProceedWithLevelLoad()
 	{
@@ -519,7 +519,7 @@ public class HandleUpgradeShopScreenUI : MonoBehaviour
 			gameObject.audio.PlayOneShot(loadingNextLevelMsg);
 		}
 		yield return new WaitForSeconds(2);
-		levelName = "PLGen";
+		levelName = "PlGen";
 		Application.LoadLevel(levelName);
 	}
 

@@ -68,6 +68,8 @@ public static class Program
 		Console.WriteLine("  textures: " + string.Join(", ", textures.Select(t => t.gameObject.name + "=" + t.texture.name)));
 		var texts = StandIn.Objects.Select(go => go.GetComponent<GUIText>()).Where(t => t != null && t.enabled && t.text != "");
 		if (texts.Any()) Console.WriteLine("  texts: " + string.Join(", ", texts.Select(t => t.gameObject.name + "=\"" + t.text + "\"")));
+		var tanks = StandIn.Objects.Where(go => go.tag == "Player");
+		if (tanks.Any()) Console.WriteLine("  tanks: " + string.Join(", ", tanks.Select(go => go.name + " at " + go.transform.position)));
 		foreach (string gui in StandIn.Gui) Console.WriteLine("  gui " + gui);
 		if (StandIn.DrawnTextures.Count > 0) Console.WriteLine("  drawn: " + string.Join(" ", StandIn.DrawnTextures.Select(d => d.Key)));
 		for (; logShown < StandIn.Logged.Count; logShown++) Console.WriteLine("  log: " + StandIn.Logged[logShown]);

@@ -171,8 +171,8 @@ public static class Scenes
 	static GameObject Tank(string name, int playerID)
 	{
 		GameObject tank = Audio(New(name, "Player"));
-		tank.AddComponent<Rigidbody>().drag = 2;
-		tank.rigidbody.angularDrag = 4;
+		tank.AddComponent<Rigidbody>().drag = 0.5f;
+		tank.rigidbody.angularDrag = 1;
 		tank.AddComponent<SphereCollider>().radius = 0.75f;
 		var physics = Add<ControlPlayerTankPhysics>(tank);
 		physics.playerID = playerID;
