@@ -64,10 +64,9 @@ public class HandleGamePlaythroughGuid2 : MonoBehaviour {
 			enableStatUploads = false;
 		}
 
-		// pltGuid is never assigned in this class, so the gg parameter carries whatever pltGuid
-		// holds when the URL is built.
 		plGuid = PlayerPrefs.GetString(plGuidName).Trim();
 		seGuid = PlayerPrefs.GetString(seGuidName).Trim();
+		pltGuid = PlayerPrefs.GetString(pltGuidName).Trim();
 	}
 
 	/// <summary>
