@@ -22,7 +22,7 @@ public abstract class GameTest : IDisposable
 		Directory.CreateDirectory(folder);
 	}
 
-	public void Dispose()
+	public virtual void Dispose()
 	{
 		StandIn.Reset();
 		Directory.Delete(folder, true);

@@ -20,7 +20,7 @@ public class ReportTests : GameTest
 		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
 	}
 
-	public new void Dispose()
+	public override void Dispose()
 	{
 		Environment.SetEnvironmentVariable("http_proxy", null);
 		listener.Stop();
