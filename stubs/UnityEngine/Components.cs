@@ -116,8 +116,6 @@ namespace UnityEngine
 		public float radius = 0.5f;
 	}
 
-	public enum ForceMode { Force = 0 }
-
 	public sealed class Rigidbody : Component
 	{
 		public float drag;

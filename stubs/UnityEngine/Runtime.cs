@@ -25,7 +25,7 @@ namespace UnityEngine
 		public static float GetAxis(string axisName) { return StandIn.axes.TryGetValue(axisName, out float v) ? v : 0; }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13 }
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7 }
 
 	public static class Application
 	{

@@ -58,7 +58,7 @@ public class EnemyTests : GameTest
 	public void AnEnemyTankSeesTurnsApproachesAndFiresFromAlternatingBarrels()
 	{
 		HandleGameDescriptor d = Level();
-		GameObject enemy = (GameObject)Object.Instantiate(Scenes.EnemyTank(), new Vector3(2, 0, 5), Quaternion.identity);
+		GameObject enemy = Place(Scenes.EnemyTank(), new Vector3(2, 0, 5));
 		float energy = d.player1Energy;
 		List<Vector3> shots = Spawns("enemyBullet(Clone)", 3.5f);
 		Assert.InRange(Vector3.Distance(enemy.transform.position, Vector3.zero), 2, 3.1f);
@@ -73,7 +73,7 @@ public class EnemyTests : GameTest
 	public void APlayersHitDestroysAnEnemyTankAndItsBullets()
 	{
 		Level();
-		GameObject enemy = (GameObject)Object.Instantiate(Scenes.EnemyTank(), new Vector3(0, 0, 4), Quaternion.identity);
+		GameObject enemy = Place(Scenes.EnemyTank(), new Vector3(0, 0, 4));
 		GameObject bullet = null;
 		for (int i = 0; i < 120 && bullet == null; i++) { StandIn.Frame(); bullet = GameObject.Find("enemyBullet(Clone)"); }
 		Assert.NotNull(bullet);
@@ -87,10 +87,10 @@ public class EnemyTests : GameTest
 	public void AnEnemyTankOutOfSightOrRangeHoldsStill()
 	{
 		Level();
-		GameObject enemy = (GameObject)Object.Instantiate(Scenes.EnemyTank(), new Vector3(0, 0, 8), Quaternion.identity);
+		GameObject enemy = Place(Scenes.EnemyTank(), new Vector3(0, 0, 8));
 		var wall = new GameObject("wall");
 		wall.AddComponent<SphereCollider>();
-		GameObject blocked = (GameObject)Object.Instantiate(Scenes.EnemyTank(), new Vector3(-4, 0, 0), Quaternion.identity);
+		GameObject blocked = Place(Scenes.EnemyTank(), new Vector3(-4, 0, 0));
 		wall.transform.position = new Vector3(-2, 0.5f, 0);
 		StandIn.Run(3);
 		Assert.Equal(new Vector3(0, 0, 8), enemy.transform.position);

@@ -51,6 +51,11 @@ public abstract class GameTest : IDisposable
 		StandIn.Release(input);
 	}
 
+	protected static GameObject Place(GameObject prefab, Vector3 position)
+	{
+		return (GameObject)UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity);
+	}
+
 	protected static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
 	protected static string Texture(string name) { return Find<GUITexture>(name).texture.name; }

@@ -13,11 +13,6 @@ public class LevelObjectTests : GameTest
 		StandIn.Run(0.1f);
 	}
 
-	static GameObject Piece(GameObject prefab, Vector3 position)
-	{
-		return (GameObject)Object.Instantiate(prefab, position, Quaternion.identity);
-	}
-
 	static GameObject Trigger(string name, Vector3 position, float radius, string tag = "Untagged")
 	{
 		var go = new GameObject(name) { tag = tag };
@@ -32,11 +27,11 @@ public class LevelObjectTests : GameTest
 	public void PickupsAddStarsEnergyLivesAndBonusAndAreUsedUp()
 	{
 		HandleGameDescriptor d = LevelTests.PlayLevel();
-		GameObject star = Piece(Scenes.Pickup("pickup_star"), new Vector3(5, 0, 0));
-		GameObject battery = Piece(Scenes.Pickup("pickup_battery"), new Vector3(10, 0, 0));
-		GameObject life = Piece(Scenes.Pickup("pickup_1up"), new Vector3(15, 0, 0));
-		GameObject pod = Piece(Scenes.Pickup("pickup_datapod"), new Vector3(20, 0, 0));
-		GameObject barrier = Piece(Scenes.Pickup("barrier"), new Vector3(25, 0, 0));
+		GameObject star = Place(Scenes.Pickup("pickup_star"), new Vector3(5, 0, 0));
+		GameObject battery = Place(Scenes.Pickup("pickup_battery"), new Vector3(10, 0, 0));
+		GameObject life = Place(Scenes.Pickup("pickup_1up"), new Vector3(15, 0, 0));
+		GameObject pod = Place(Scenes.Pickup("pickup_datapod"), new Vector3(20, 0, 0));
+		GameObject barrier = Place(Scenes.Pickup("barrier"), new Vector3(25, 0, 0));
 		d.player1Stars = 8;
 		d.player1Energy = 90;
 		DriveOnto(star.transform.position);
@@ -50,7 +45,7 @@ public class LevelObjectTests : GameTest
 		Assert.Equal(250, d.player1BonusScore);
 		Assert.False(star || battery || life || pod);
 		Assert.True(barrier);
-		Piece(Scenes.Pickup("pickup_star"), new Vector3(5, 0, 5));
+		Place(Scenes.Pickup("pickup_star"), new Vector3(5, 0, 5));
 		d.player1Energy = 50;
 		DriveOnto(new Vector3(5, 0, 5));
 		Assert.Equal(9, d.player1Stars);
@@ -128,13 +123,13 @@ public class LevelObjectTests : GameTest
 	{
 		HandleGameDescriptor d = LevelTests.PlayLevel();
 		StandIn.Run(5.1f);
-		GameObject mine = Piece(Scenes.Mine(), new Vector3(5, 0, 5));
+		GameObject mine = Place(Scenes.Mine(), new Vector3(5, 0, 5));
 		float energy = d.player1Energy;
 		DriveOnto(new Vector3(5, 0, 5));
 		Assert.False(mine);
 		Assert.NotNull(GameObject.Find("mineExplosion(Clone)"));
 		Assert.InRange(energy - d.player1Energy, 26.09f, 26.2f);
-		GameObject other = Piece(Scenes.Mine(), new Vector3(-5, 0, -5));
+		GameObject other = Place(Scenes.Mine(), new Vector3(-5, 0, -5));
 		var rock = new GameObject("rock");
 		rock.AddComponent<SphereCollider>();
 		rock.AddComponent<Rigidbody>();
@@ -201,7 +196,7 @@ public class LevelObjectTests : GameTest
 		StandIn.Run(2.5f);
 		Assert.False(d.isWarping);
 		Assert.Equal(new Vector3(50, 0, 50), Blue.transform.position);
-		Piece(Scenes.Pickup("pickup_datapod"), new Vector3(50, 0, 52));
+		Place(Scenes.Pickup("pickup_datapod"), new Vector3(50, 0, 52));
 		DriveOnto(new Vector3(50, 0, 52));
 		StandIn.Run(4);
 		Assert.Contains("countdown_digit_1", Drawn());

@@ -6,11 +6,6 @@ public class TankTests : GameTest
 {
 	static GameObject Blue { get { return GameObject.Find("pfBlueTank"); } }
 
-	static GameObject Place(GameObject prefab, Vector3 position)
-	{
-		return (GameObject)Object.Instantiate(prefab, position, Quaternion.identity);
-	}
-
 	static float Drive(HandleGameDescriptor d, float energy)
 	{
 		Blue.transform.position = Vector3.zero;
