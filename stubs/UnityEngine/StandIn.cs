@@ -286,11 +286,7 @@ namespace UnityEngine
 			}
 			MethodInfo method = Array.Find(found, m => m.GetParameters().Length == (arg == NoArg ? 0 : 1)) ?? Array.Find(found, m => m.GetParameters().Length == 0);
 			if (method == null) return;
-			try
-			{
-				object result = method.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { arg });
-				if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
-			}
+			try { method.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { arg }); }
 			catch (TargetInvocationException e) { Fail(e.InnerException); }
 		}
 
