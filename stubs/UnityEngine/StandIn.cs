@@ -118,7 +118,7 @@ namespace UnityEngine
 			Time.delta = FrameTime;
 			foreach (MonoBehaviour b in Behaviours())
 			{
-				if (!b.started) { b.started = true; Call(b, "Start", NoArg); }
+				StartOnce(b);
 				if (Eligible(b)) Call(b, "Update", NoArg);
 			}
 			foreach (Coroutine co in coroutines.ToArray())
@@ -164,8 +164,13 @@ namespace UnityEngine
 
 		static void StartPending()
 		{
-			foreach (MonoBehaviour b in Behaviours())
-				if (!b.started && Eligible(b)) { b.started = true; Call(b, "Start", NoArg); }
+			foreach (MonoBehaviour b in Behaviours()) StartOnce(b);
+		}
+
+		// Start runs once, before the behaviour's first Update, while it is enabled on an active object.
+		static void StartOnce(MonoBehaviour b)
+		{
+			if (!b.started && Eligible(b)) { b.started = true; Call(b, "Start", NoArg); }
 		}
 
 		internal static IEnumerable<SphereCollider> ActiveColliders()
