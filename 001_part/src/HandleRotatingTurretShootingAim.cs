@@ -165,7 +165,7 @@ public class HandleRotatingTurretShootingAim: MonoBehaviour
 				// product's Y sign gives the turn side.
 				angleBetweenVectors = Vector3.Angle(-Vector3.forward, validTargetVector);
 				currCrossToTarget = Vector3.Cross(-Vector3.forward, validTargetVector);
-				if(currCrossToTarget.y > 0)
+				if(currCrossToTarget.y <= 0)
 				{
 					currAngleToTarget = -angleBetweenVectors;
 					while(currAngleToTarget < 0) currAngleToTarget += 360;

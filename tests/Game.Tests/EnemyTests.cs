@@ -130,14 +130,14 @@ public class EnemyTests : GameTest
 	{
 		HandleGameDescriptor d = Level();
 		var aim = Turret<HandleRotatingTurretShootingAim>("enemyTurretRotate", new Vector3(20, 0, 0), out GameObject turret);
-		aim.turretGunTip = Child(turret, "tip", new Vector3(0, 0, 0.8f));
+		aim.turretGunTip = Child(turret, "tip", new Vector3(0, 0, -0.8f), 180);
 		aim.bulletGobj = Scenes.Bullet("turretBullet", "bullet");
 		StandIn.Run(1);
 		Assert.InRange(turret.transform.eulerAngles.y, 85, 92);
 		float energy = d.player1Energy;
-		aim.transform.position = new Vector3(4, 0, 0);
-		List<Vector3> shots = Spawns("turretBullet(Clone)", 5);
-		Assert.InRange(Vector3.Angle(turret.transform.forward, -Vector3.right), 0, 2);
+		aim.transform.position = new Vector3(3, 0, 3);
+		List<Vector3> shots = Spawns("turretBullet(Clone)", 4);
+		Assert.InRange(Vector3.Angle(-turret.transform.forward, new Vector3(-1, 0, -1)), 0, 2);
 		Assert.Equal(2, shots.Count);
 		Assert.InRange(energy - d.player1Energy, 15, 40);
 		aim.HandleBulletHit(2);
@@ -149,9 +149,9 @@ public class EnemyTests : GameTest
 	public void AMissileTurretFiresRocketsFromAlternatingTipsThatHitTheTank()
 	{
 		HandleGameDescriptor d = Level();
-		var missile = Turret<HandleRotatingTurretMissileAim>("enemyMissileTurretRotate", new Vector3(4, 0, 0), out GameObject turret);
-		missile.turretGunTip1 = Child(turret, "tip1", new Vector3(-0.2f, 0, 0.8f));
-		missile.turretGunTip2 = Child(turret, "tip2", new Vector3(0.2f, 0, 0.8f));
+		var missile = Turret<HandleRotatingTurretMissileAim>("enemyMissileTurretRotate", new Vector3(-3, 0, 3), out GameObject turret);
+		missile.turretGunTip1 = Child(turret, "tip1", new Vector3(-0.2f, 0, -0.8f), 180);
+		missile.turretGunTip2 = Child(turret, "tip2", new Vector3(0.2f, 0, -0.8f), 180);
 		missile.bulletGobj = Rocket();
 		float energy = d.player1Energy;
 		List<Vector3> shots = Spawns("rocket(Clone)", 3.5f);
