@@ -53,6 +53,11 @@ public class HandleBossSpiralLauncherTip : MonoBehaviour
             return;
         }
 
+        if (handleGameDescriptorComponent.player2Active == bTrue && targetObj2 == null)
+        {
+            targetObj2 = GameObject.Find("pfRedTank");
+        }
+
         float dt = Time.deltaTime;
 
         // Rockets in flight keep moving after QuitFight; only new launches stop.

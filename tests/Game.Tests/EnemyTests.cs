@@ -264,4 +264,20 @@ public class EnemyTests : GameTest
 		Assert.NotNull(GameObject.Find("finalExplosion(Clone)"));
 		Assert.Empty(Spawns("bossBullet(Clone)", 3).Concat(Spawns("rocket(Clone)", 13)));
 	}
+
+	[Fact]
+	public void TheBossLauncherFiresAtAPlayerTwoWhoJoinsMidFight()
+	{
+		HandleGameDescriptor d = Level();
+		var boss = new GameObject("boss");
+		boss.transform.position = new Vector3(0, 0, 6);
+		boss.AddComponent<HandleBossSpiral>();
+		Child(boss, "launcher", Vector3.zero, 180).AddComponent<HandleBossSpiralLauncherTip>().bulletGobj = Rocket();
+		StandIn.Frame();
+		GameObject.Find("pfBlueTank").transform.position = new Vector3(20, 0, 0);
+		Tap("1");
+		GameObject.Find("pfRedTank").transform.position = new Vector3(0, 0, 8.5f);
+		Assert.Single(Spawns("rocket(Clone)", 7.5f));
+		Assert.InRange(100 - d.player2Energy, 15, 40);
+	}
 }
