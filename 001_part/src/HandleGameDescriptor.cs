@@ -899,7 +899,7 @@ public class HandleGameDescriptor : MonoBehaviour
 		
 		//--
 		xyCoords[0]=(int)(player2EnergyText.transform.position.x*gameCamera.pixelWidth+player2EnergyText.pixelOffset.x);
-		xyCoords[1]=(int)((1-player1EnergyText.transform.position.y)*gameCamera.pixelHeight-player1EnergyText.pixelOffset.y-ListOfBatteryFontNumbers[0].height);
+		xyCoords[1]=(int)((1-player2EnergyText.transform.position.y)*gameCamera.pixelHeight-player2EnergyText.pixelOffset.y-ListOfBatteryFontNumbers[0].height);
 		
 		texTmp=ListOfBatteryFontNumbers[score_100] as Texture;
 		if(player2Energy>=100)

@@ -35,6 +35,10 @@ public class LevelTests : GameTest
 		Assert.Equal("music_level_3", Find<AudioSource>("GameDescriptor").clip.name);
 		Assert.Contains("music_level_3@0.2", StandIn.Sounds);
 		Assert.True(Find<GUITexture>("press_start_to_join_tex").enabled);
+		Tap("1");
+		GUIText text = Find<GUIText>("player2EnergyText");
+		Rect percent = StandIn.DrawnTextures.Last(t => t.Key == "battery_percent").Value;
+		Assert.Equal((int)((1 - text.transform.position.y) * Screen.height - text.pixelOffset.y - percent.height), (int)percent.y);
 	}
 
 	[Fact]
