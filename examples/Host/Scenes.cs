@@ -252,7 +252,9 @@ public static class Scenes
 
 	static GameObject Burst()
 	{
-		GameObject go = Audio(StandIn.Prefab("burst"));
+		// A small trigger (with the body a trigger contact needs) that stays clear of the tank it leaves.
+		GameObject go = Audio(Trigger(StandIn.Prefab("burst"), 0.2f));
+		go.AddComponent<Rigidbody>();
 		go.AddComponent<Renderer>();
 		Add<BurstHandler>(go);
 		return go;

@@ -236,10 +236,10 @@ public class TankTests : GameTest
 	public void BurstPiecesDriftSinkAndDieOnTimeoutOrATrigger()
 	{
 		HandleGameDescriptor d = LevelTests.PlayLevel();
-		d.LaunchBurst(d.smartBombBurstSpawn, new Vector3(0, 1, 0));
+		d.LaunchBurst(d.smartBombBurstSpawn, Find<ControlPlayerTankPhysics>("pfBlueTank").GetBurstLaunchPosition());
 		GameObject piece = GameObject.Find("burst(Clone)");
 		StandIn.Run(0.1f);
-		Assert.True(piece.transform.position.y < 1);
+		Assert.True(piece && piece.transform.position.y < 1);
 		StandIn.Run(2);
 		Assert.False(piece);
 		Assert.Contains("burst_sound@1", StandIn.Sounds);
@@ -250,8 +250,6 @@ public class TankTests : GameTest
 		emitter.Launch(emitter.transform);
 		piece = GameObject.Find("burst(Clone)");
 		Assert.Equal(new Vector3(5, 1, 5), piece.transform.position);
-		piece.AddComponent<SphereCollider>().isTrigger = true;
-		piece.AddComponent<Rigidbody>();
 		var wall = new GameObject("wall");
 		wall.AddComponent<SphereCollider>();
 		wall.transform.position = piece.transform.position;
