@@ -124,6 +124,9 @@ public class HandleEnemyTank : MonoBehaviour{
 			if (Physics.Raycast(collisionDirection, collisionDirection2, out colliderHit)) {
 				if (colliderHit.transform.gameObject.tag.Equals("Player")) {
 					foundTarget = true;
+				}else {
+					// A tank behind a wall counts as out of range, so a tank in sight is chosen.
+					distance1 = 1000.0f;
 				}
 			}
 		}
@@ -134,6 +137,8 @@ public class HandleEnemyTank : MonoBehaviour{
 			if (Physics.Raycast(collisionDirection, collisionDirection2, out colliderHit)) {
 				if (colliderHit.transform.gameObject.tag.Equals("Player")) {
 					foundTarget = true;
+				}else {
+					distance2 = 1000.0f;
 				}
 			}
 		}

@@ -120,6 +120,8 @@ public class HandleRotatingTurretMissileAim: MonoBehaviour
 				{
 					vecOneFound = true;
 				}
+				// A tank behind a wall counts as out of range, so a tank in sight is chosen.
+				else dist1 = 1000.0f;
 			}
 		}
 		if(dist2 < maxSensorRange)
@@ -133,6 +135,7 @@ public class HandleRotatingTurretMissileAim: MonoBehaviour
 				{
 					vecOneFound = true;
 				}
+				else dist2 = 1000.0f;
 			}
 		}
 		

@@ -119,6 +119,8 @@ public class HandleRotatingTurretShootingAim: MonoBehaviour
 				{
 					vecOneFound = true;
 				}
+				// A tank behind a wall counts as out of range, so a tank in sight is chosen.
+				else dist1 = 1000.0f;
 			}
 		}
 		if(dist2 < maxSensorRange)
@@ -132,6 +134,7 @@ public class HandleRotatingTurretShootingAim: MonoBehaviour
 				{
 					vecOneFound = true;
 				}
+				else dist2 = 1000.0f;
 			}
 		}
 		

@@ -120,6 +120,10 @@ public class HandleStaticEnemyTank : MonoBehaviour
 			if(Physics.Raycast(gunTipPosition, toTargetVector, out rayHit) && rayHit.transform.gameObject.tag.Equals("Player")) {	
 				isVisibleTarget = true;
 			}
+			else {
+				// A tank behind a wall counts as out of range, so a tank in sight is chosen.
+				targetDist1 = 1000;
+			}
 		}
 	
 	    if(targetDist2 < maxSensorRange) {
@@ -128,6 +132,9 @@ public class HandleStaticEnemyTank : MonoBehaviour
 			toTargetVector = targetObj2.transform.position - transform.position;
 			if(Physics.Raycast(gunTipPosition, toTargetVector, out rayHit) && rayHit.transform.gameObject.tag.Equals("Player")) {	
 				isVisibleTarget = true;
+			}
+			else {
+				targetDist2 = 1000;
 			}
 		}
 

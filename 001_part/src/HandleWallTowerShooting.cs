@@ -93,8 +93,6 @@ public class HandleWallTowerShooting : MonoBehaviour
 
                 bulletLifetimes.Add((float)0);
 
-                handleGameDescriptorComponent.HandleEnemyFiring();
-
                 GameObject shotInstance = (GameObject)Instantiate(bulletGobj, spawnShotGobj.transform.position, spawnShotGobj.transform.rotation);
                 bulletGameObjects.Add(shotInstance);
 

@@ -98,16 +98,23 @@ public class EnemyTests : GameTest
 		Assert.Null(GameObject.Find("enemyBullet(Clone)"));
 	}
 
-	[Fact]
-	public void AStaticEnemyTankTurnsItsTurretAndFires()
+	static HandleStaticEnemyTank StaticTank(Vector3 position)
 	{
-		HandleGameDescriptor d = Level();
-		GameObject tank = Enemy("staticEnemyTank", new Vector3(-4, 0, 0));
+		GameObject tank = Enemy("staticEnemyTank", position);
 		var s = tank.AddComponent<HandleStaticEnemyTank>();
 		s.bulletGobj = Scenes.Bullet("staticBullet", "bullet");
 		s.tankTurret = Child(tank, "turret", new Vector3(0, 0.3f, 0));
 		s.turretGunTip1 = Child(s.tankTurret, "tip1", new Vector3(-0.2f, 0, -0.8f), 180);
 		s.turretGunTip2 = Child(s.tankTurret, "tip2", new Vector3(0.2f, 0, -0.8f), 180);
+		return s;
+	}
+
+	[Fact]
+	public void AStaticEnemyTankTurnsItsTurretAndFires()
+	{
+		HandleGameDescriptor d = Level();
+		HandleStaticEnemyTank s = StaticTank(new Vector3(-4, 0, 0));
+		GameObject tank = s.gameObject;
 		float energy = d.player1Energy;
 		List<Vector3> shots = Spawns("staticBullet(Clone)", 3.5f);
 		Assert.InRange(Vector3.Angle(-s.tankTurret.transform.forward, Vector3.right), 0, 2);
@@ -125,13 +132,28 @@ public class EnemyTests : GameTest
 		return script;
 	}
 
+	static HandleRotatingTurretShootingAim AimingTurret(Vector3 position, out GameObject turret)
+	{
+		var aim = Turret<HandleRotatingTurretShootingAim>("enemyTurretRotate", position, out turret);
+		aim.turretGunTip = Child(turret, "tip", new Vector3(0, 0, -0.8f), 180);
+		aim.bulletGobj = Scenes.Bullet("turretBullet", "bullet");
+		return aim;
+	}
+
+	static HandleRotatingTurretMissileAim MissileTurret(Vector3 position, out GameObject turret)
+	{
+		var missile = Turret<HandleRotatingTurretMissileAim>("enemyMissileTurretRotate", position, out turret);
+		missile.turretGunTip1 = Child(turret, "tip1", new Vector3(-0.2f, 0, -0.8f), 180);
+		missile.turretGunTip2 = Child(turret, "tip2", new Vector3(0.2f, 0, -0.8f), 180);
+		missile.bulletGobj = Rocket();
+		return missile;
+	}
+
 	[Fact]
 	public void AnAimingTurretSweepsThenLocksOnAndFires()
 	{
 		HandleGameDescriptor d = Level();
-		var aim = Turret<HandleRotatingTurretShootingAim>("enemyTurretRotate", new Vector3(20, 0, 0), out GameObject turret);
-		aim.turretGunTip = Child(turret, "tip", new Vector3(0, 0, -0.8f), 180);
-		aim.bulletGobj = Scenes.Bullet("turretBullet", "bullet");
+		var aim = AimingTurret(new Vector3(20, 0, 0), out GameObject turret);
 		StandIn.Run(1);
 		Assert.InRange(turret.transform.eulerAngles.y, 85, 92);
 		float energy = d.player1Energy;
@@ -149,16 +171,35 @@ public class EnemyTests : GameTest
 	public void AMissileTurretFiresRocketsFromAlternatingTipsThatHitTheTank()
 	{
 		HandleGameDescriptor d = Level();
-		var missile = Turret<HandleRotatingTurretMissileAim>("enemyMissileTurretRotate", new Vector3(-3, 0, 3), out GameObject turret);
-		missile.turretGunTip1 = Child(turret, "tip1", new Vector3(-0.2f, 0, -0.8f), 180);
-		missile.turretGunTip2 = Child(turret, "tip2", new Vector3(0.2f, 0, -0.8f), 180);
-		missile.bulletGobj = Rocket();
+		MissileTurret(new Vector3(-3, 0, 3), out GameObject turret);
 		float energy = d.player1Energy;
 		List<Vector3> shots = Spawns("rocket(Clone)", 3.5f);
 		Assert.Equal(2, shots.Count);
 		Assert.InRange(Vector3.Distance(shots[0], shots[1]), 0.3f, 0.5f);
 		Assert.InRange(energy - d.player1Energy, 15, 40);
 		Assert.NotNull(GameObject.Find("playerExplosion(Clone)"));
+	}
+
+	[Theory]
+	[InlineData("enemyTank")]
+	[InlineData("staticEnemyTank")]
+	[InlineData("enemyTurretRotate")]
+	[InlineData("enemyMissileTurretRotate")]
+	public void AnEnemyPassesOverANearerTankBehindAWallForOneInSight(string kind)
+	{
+		Level();
+		Tap("1");
+		GameObject red = GameObject.Find("pfRedTank");
+		red.transform.position = new Vector3(4.5f, 0, -3.5f);
+		var wall = new GameObject("wall");
+		wall.AddComponent<SphereCollider>();
+		wall.transform.position = new Vector3(0, 0.5f, -1.75f);
+		var at = new Vector3(0, 0, -3.5f);
+		GameObject gun = kind == "enemyTank" ? Place(Scenes.EnemyTank(), at)
+			: kind == "staticEnemyTank" ? StaticTank(at).tankTurret
+			: kind == "enemyTurretRotate" ? AimingTurret(at, out _).turret : MissileTurret(at, out _).turret;
+		StandIn.Run(3);
+		Assert.InRange(Vector3.Angle(-gun.transform.forward, red.transform.position - gun.transform.position), 0, 5);
 	}
 
 	[Theory]
@@ -214,6 +255,7 @@ public class EnemyTests : GameTest
 		float energy = d.player1Energy;
 		List<Vector3> shots = Spawns("towerBullet(Clone)", 1.8f);
 		Assert.Equal(2, shots.Count);
+		Assert.Equal(2, StandIn.Sounds.Count(s => s == "enemyFiringSoundEffect@1"));
 		Assert.InRange(energy - d.player1Energy, 15, 40);
 		tower.transform.position = new Vector3(20, 0, 0);
 		Assert.Empty(Spawns("towerBullet(Clone)", 2));
