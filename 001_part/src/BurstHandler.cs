@@ -61,7 +61,9 @@ public class BurstHandler : MonoBehaviour
         if (handleGameDescriptorComponent.GetGlobalSfxSetting())
         {
             this.audio.volume = handleGameDescriptorComponent.GetGlobalSfxVolume();
-            this.audio.Play();
+            // Played from an object of its own, so the sound is not cut off when this piece is
+            // destroyed below.
+            AudioSource.PlayClipAtPoint(this.audio.clip, this.transform.position, this.audio.volume);
         }
 
         GameObject.Destroy(this.gameObject);

@@ -75,20 +75,21 @@ public class HandleCannonBomb : MonoBehaviour{
 		HandleCollisionContact(other);
 	}
 	/// <summary>
-	/// Stay repeats every physics step while overlapping, so one contact can score and explode
-	/// several times until the bomb is gone.
+	/// Stay repeats every physics step while overlapping; the first contact that the bomb reacts to
+	/// ends it, so it scores and explodes once.
 	/// </summary>
 	public virtual void  OnTriggerStay( Collider other  ){
 		HandleCollisionContact(other);
 	}
 	public virtual void  HandleCollisionContact( Collider collisionInfo  ){
-		// Contacts after Destroy has been requested still arrive this frame; Unity's null check
-		// screens out objects already destroyed.
-		if (gameObject) {
+		// Contacts after Destroy has been requested still arrive this frame; isAlive, cleared by
+		// Deactivate, screens them out, and Unity's null check objects already destroyed.
+		if (gameObject && isAlive) {
 			if (collisionInfo.tag == "Player") {
 				Explode();
 				var handleTankPhysics = (ControlPlayerTankPhysics)(collisionInfo.gameObject.GetComponent(typeof(ControlPlayerTankPhysics)));
 				handleTankPhysics.HandleBulletHit();
+				Deactivate();
 			}else {
 				// Other projectiles pass through each other without any effect.
 				if (collisionInfo.tag == "bullet" || collisionInfo.tag == "rocket" || collisionInfo.tag == "smartBomb" || collisionInfo.tag == "cannonBomb") {
@@ -102,6 +103,7 @@ public class HandleCannonBomb : MonoBehaviour{
 						handleGameDescriptorComponent.ScoreEnemyTurretHit(shooterID);
 						var handleBulletTurret = (HandleRotatingTurretShootingAim)(collisionInfo.gameObject.GetComponent(typeof(HandleRotatingTurretShootingAim)));
 						handleBulletTurret.HandleBulletHit(shooterID);
+						Deactivate();
 					}else {
 						if (collisionInfo.tag == "enemyMissileTurretRotate") {
 							Explode();
@@ -109,6 +111,7 @@ public class HandleCannonBomb : MonoBehaviour{
 							handleGameDescriptorComponent.ScoreEnemyTurretHit(shooterID);
 							var handleBulletTurretMissile = (HandleRotatingTurretMissileAim)(collisionInfo.gameObject.GetComponent(typeof(HandleRotatingTurretMissileAim)));
 							handleBulletTurretMissile.HandleBulletHit(shooterID);
+							Deactivate();
 						}else {
 							if (collisionInfo.tag == "enemyTank") {
 								// Only player shots affect tanks and the boss; any other shooter
@@ -119,6 +122,7 @@ public class HandleCannonBomb : MonoBehaviour{
 									handleGameDescriptorComponent.ScoreEnemyTankHit(shooterID);
 									var handleBulletTurretEnemyTank = (HandleEnemyTank)(collisionInfo.gameObject.GetComponent(typeof(HandleEnemyTank)));
 									handleBulletTurretEnemyTank.HandleBulletHit(shooterID);
+									Deactivate();
 								}
 							}else {
 								if (collisionInfo.tag == "staticEnemyTank") {
@@ -128,6 +132,7 @@ public class HandleCannonBomb : MonoBehaviour{
 										handleGameDescriptorComponent.ScoreStaticEnemyTankHit(shooterID);
 										var handleBulletTurretStaticEnemyTank = (HandleStaticEnemyTank)(collisionInfo.gameObject.GetComponent(typeof(HandleStaticEnemyTank)));
 										handleBulletTurretStaticEnemyTank.HandleBulletHit(shooterID);
+										Deactivate();
 									}
 								}else {
 									if (collisionInfo.tag == "bossSpiralEye") {
@@ -137,12 +142,14 @@ public class HandleCannonBomb : MonoBehaviour{
 											handleGameDescriptorComponent.ScoreSpiralEyeHit(shooterID);
 											var handleBulletSpiralEyes = (HandleBossSpiralEyes)(collisionInfo.gameObject.GetComponent(typeof(HandleBossSpiralEyes)));
 											handleBulletSpiralEyes.HandleBulletHit(shooterID);
+											Deactivate();
 										}
 									}else {
 										// Any untagged or unrecognised collider counts as a
 										// barrier.
 										ExplodeBarrier();
 										handleGameDescriptorComponent.HandleShotBarrierHit();
+										Deactivate();
 									}
 								}
 							}

@@ -32,7 +32,12 @@ public class HandleSmartBomb: MonoBehaviour
 		// Does nothing until Launch has set a target and the game descriptor.
 		if(activelyTracking == false) return;
 		
-		if(target == null) return;
+		// A target destroyed by another shot ends the bomb, so its end is still reported.
+		if(target == null)
+		{
+			Deactivate();
+			return;
+		}
 		
 		if(handleGameDescriptorComponent.isGamePaused == true || handleGameDescriptorComponent.isWarping == true) return;
 		
@@ -107,7 +112,8 @@ public class HandleSmartBomb: MonoBehaviour
   	}
  
     /// <summary>
-    /// Stay as well as Enter, so a bomb already overlapping something still reacts.
+    /// Stay as well as Enter, so a bomb already overlapping something still reacts; a bomb that
+    /// Deactivate has ended reacts no more, though its Destroy waits for the end of the frame.
     /// </summary>
     public virtual void OnTriggerStay(Collider other) 
     {
@@ -116,7 +122,7 @@ public class HandleSmartBomb: MonoBehaviour
 
 	public virtual void HandleCollisionContact(Collider collisionInfo)
   	{
-      	if(this.gameObject)
+      	if(this.gameObject && activelyTracking)
       	{
       	  // Player contact shows an explosion but the bomb keeps falling.
       	  if(collisionInfo.tag == "Player")

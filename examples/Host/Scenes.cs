@@ -359,7 +359,8 @@ public static class Scenes
 
 	static Texture Tex(string name) { return new Texture2D(32, 32) { name = name }; }
 
-	static AudioClip Clip(string name) { return new AudioClip { name = name }; }
+	// A blank clip a second long.
+	static AudioClip Clip(string name) { return new AudioClip { name = name, length = 1 }; }
 
 	static Texture[] Named(params string[] names) { return Array.ConvertAll(names, Tex); }
 

@@ -17,7 +17,10 @@ namespace UnityEngine
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 	}
 
-	public class AudioClip : Object { }
+	public class AudioClip : Object
+	{
+		public float length;
+	}
 
 	public class AnimationClip : Object
 	{
@@ -47,6 +50,19 @@ namespace UnityEngine
 		}
 
 		public void Stop() { playing = false; }
+
+		// The clip plays from a new object of its own, which goes when the clip has played.
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
+		{
+			if (clip == null) return;
+			var go = new GameObject("One shot audio");
+			go.transform.position = position;
+			var source = go.AddComponent<AudioSource>();
+			source.clip = clip;
+			source.volume = volume;
+			source.Play();
+			StandIn.DestroyAt(go, Time.time + clip.length);
+		}
 
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1); }
 

@@ -17,6 +17,7 @@ namespace UnityEngine
 		internal static readonly object NoArg = new object();
 		internal static readonly List<GameObject> all = new List<GameObject>();
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
+		static readonly List<KeyValuePair<Object, double>> timedDestroy = new List<KeyValuePair<Object, double>>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly HashSet<string> held = new HashSet<string>(), released = new HashSet<string>();
@@ -60,7 +61,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in all) go.destroyed = true;
-			all.Clear(); pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); contacts.Clear();
+			all.Clear(); pendingDestroy.Clear(); timedDestroy.Clear(); coroutines.Clear(); invokes.Clear(); contacts.Clear();
 			held.Clear(); released.Clear(); axes.Clear(); clicks.Clear(); typed = null; slider = null;
 			gui.Clear(); sounds.Clear(); drawn.Clear(); logged.Clear();
 			Gui = new List<string>(); DrawnTextures = new List<KeyValuePair<string, Rect>>();
@@ -141,6 +142,7 @@ namespace UnityEngine
 			Gui = gui;
 			DrawnTextures = drawn;
 			clicks.Clear(); typed = null; slider = null;
+			foreach (var due in timedDestroy.FindAll(d => now + 1e-4 >= d.Value)) { timedDestroy.Remove(due); Object.Destroy(due.Key); }
 			DestroyPending();
 			released.Clear();
 			LoadPendingLevel();
@@ -149,6 +151,8 @@ namespace UnityEngine
 		internal static void Drawn(Texture texture, Rect where) { drawn.Add(new KeyValuePair<string, Rect>(texture.name, where)); }
 
 		internal static void Log(string line) { logged.Add(line); }
+
+		internal static void DestroyAt(Object obj, double time) { timedDestroy.Add(new KeyValuePair<Object, double>(obj, time)); }
 
 		static bool Eligible(MonoBehaviour b) { return b.enabled && !b.destroyed && b.gameObject.activeInHierarchy; }
 
@@ -270,7 +274,7 @@ namespace UnityEngine
 			Application.pendingLevel = null;
 			foreach (GameObject go in all.ToArray())
 				if (!go.destroyed && go.transform.parent == null) DestroyTree(go, false);
-			all.Clear(); pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); contacts.Clear();
+			all.Clear(); pendingDestroy.Clear(); timedDestroy.Clear(); coroutines.Clear(); invokes.Clear(); contacts.Clear();
 			Application.loadedLevelName = level;
 			Time.levelStart = (float)now;
 			SceneBuilder?.Invoke(level);

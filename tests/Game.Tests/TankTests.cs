@@ -181,6 +181,9 @@ public class TankTests : GameTest
 		HandleGameDescriptor d = LevelTests.PlayLevel();
 		GameObject near = Place(Scenes.EnemyTank(), new Vector3(4, 0, -4));
 		GameObject far = Place(Scenes.EnemyTank(), new Vector3(9, 0, 0));
+		var wall = new GameObject("wall");
+		wall.AddComponent<SphereCollider>();
+		wall.transform.position = near.transform.position;
 		d.player1Smarts = 2;
 		Tap("RightControl");
 		Assert.Equal(1, d.player1Smarts);
@@ -191,6 +194,14 @@ public class TankTests : GameTest
 		Assert.False(near);
 		Assert.True(far);
 		Assert.Equal(200, d.player1Score);
+		Assert.DoesNotContain("barrierHitSoundEffect@1", StandIn.Sounds);
+		GameObject shotDown = Place(Scenes.EnemyTank(), new Vector3(-4, 0, 4));
+		Tap("RightControl");
+		Assert.Equal(0, d.player1Smarts);
+		shotDown.GetComponent<HandleEnemyTank>().HandleBulletHit(1);
+		StandIn.Run(0.5f);
+		Assert.DoesNotContain(StandIn.Objects, go => go.name == "smartBomb(Clone)");
+		d.player1Smarts = 1;
 		Tap("RightControl");
 		Assert.Equal(0, d.player1Smarts);
 	}
@@ -213,19 +224,26 @@ public class TankTests : GameTest
 	public void ACannonBombFliesSlowsAndExplodesOrScoresOnContact()
 	{
 		HandleGameDescriptor d = LevelTests.PlayLevel();
-		d.player1Cannons = 2;
+		d.player1Cannons = 3;
 		Tap("RightAlt");
 		GameObject bomb = GameObject.Find("cannonBomb(Clone)");
-		Assert.Equal(1, d.player1Cannons);
+		Assert.Equal(2, d.player1Cannons);
 		Tap("RightAlt");
-		Assert.Equal(1, d.player1Cannons);
+		Assert.Equal(2, d.player1Cannons);
+		// The level's key, 6 units ahead, is a barrier to the bomb: it explodes there once and ends.
+		StandIn.Run(0.5f);
+		Assert.False(bomb);
+		Assert.Single(StandIn.Sounds, s => s == "barrierHitSoundEffect@1");
+		Blue.transform.position = new Vector3(10, 0, 0);
+		Tap("RightAlt");
+		bomb = GameObject.Find("cannonBomb(Clone)");
 		StandIn.Run(1.5f);
 		Assert.True(bomb);
 		Assert.InRange(bomb.transform.position.z, 20, 27);
 		StandIn.Run(0.2f);
 		Assert.False(bomb);
 		Assert.Equal(0, d.player1Score);
-		GameObject enemy = Place(Scenes.EnemyTank(), new Vector3(0, 0, 9));
+		GameObject enemy = Place(Scenes.EnemyTank(), new Vector3(10, 0, 9));
 		Tap("RightAlt");
 		StandIn.Run(1);
 		Assert.False(enemy);
@@ -243,6 +261,7 @@ public class TankTests : GameTest
 		StandIn.Run(2);
 		Assert.False(piece);
 		Assert.Contains("burst_sound@1", StandIn.Sounds);
+		Assert.Contains(StandIn.Objects, go => go.audio != null && go.audio.isPlaying && go.audio.clip.name == "burst_sound");
 
 		var emitter = new GameObject("emitter").AddComponent<BurstEmitterHandler>();
 		emitter.gobj = d.smartBombBurstSpawn;
