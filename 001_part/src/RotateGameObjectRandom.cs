@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Spins its object on all three axes at rates set randomly at creation.
+/// Spins its object on all three axes at rates set randomly when it wakes.
 /// </summary>
 [System.Serializable]
 public class RotateGameObjectRandom : MonoBehaviour
@@ -15,9 +15,10 @@ public class RotateGameObjectRandom : MonoBehaviour
 
     /// <summary>
     /// Each instance picks its own 0 to 360 degrees per second per axis, so copies of one prefab
-    /// spin out of step.
+    /// spin out of step. The engine allows Random only once the object is loaded, not in a
+    /// constructor.
     /// </summary>
-    public RotateGameObjectRandom()
+    void Awake()
     {
         rotateDegPerSecX = Random.Range(0f, 360f);
         rotateDegPerSecY = Random.Range(0f, 360f);

@@ -205,16 +205,25 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random();
+		internal static bool inConstructor;
+		static System.Random Rng
+		{
+			get
+			{
+				if (inConstructor) throw new InvalidOperationException("Random is not allowed to be called from a MonoBehaviour constructor");
+				return rng;
+			}
+		}
 		public static int seed { set { rng = new System.Random(value); } }
-		public static float value { get { return (float)rng.NextDouble(); } }
-		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
-		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
+		public static float value { get { return (float)Rng.NextDouble(); } }
+		public static float Range(float min, float max) { return min + (float)Rng.NextDouble() * (max - min); }
+		public static int Range(int min, int max) { return max <= min ? min : Rng.Next(min, max); }
 		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
 		public static Vector2 insideUnitCircle
 		{
 			get
 			{
-				double a = rng.NextDouble() * 2 * Math.PI, r = Math.Sqrt(rng.NextDouble());
+				double a = Rng.NextDouble() * 2 * Math.PI, r = Math.Sqrt(Rng.NextDouble());
 				return new Vector2((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a)));
 			}
 		}

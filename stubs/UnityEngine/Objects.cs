@@ -105,10 +105,18 @@ namespace UnityEngine
 
 		public Component AddComponent(Type type)
 		{
-			var c = (Component)Activator.CreateInstance(type, true);
+			var c = Construct(type);
 			AddComponentInternal(c);
 			c.TryAwake();
 			return c;
+		}
+
+		// A script's constructor runs before the object is loaded, where Random is not allowed.
+		static Component Construct(Type type)
+		{
+			Random.inConstructor = true;
+			try { return (Component)Activator.CreateInstance(type, true); }
+			finally { Random.inConstructor = false; }
 		}
 
 		void AddComponentInternal(Component c)
@@ -188,7 +196,7 @@ namespace UnityEngine
 			copy.transform.localScale = transform.localScale;
 			for (int i = 1; i < components.Count; i++)
 			{
-				var c = (Component)Activator.CreateInstance(components[i].GetType(), true);
+				var c = Construct(components[i].GetType());
 				copy.AddComponentInternal(c);
 				map[components[i]] = c;
 			}
