@@ -167,6 +167,7 @@ public class HandleBaseGrabUI : MonoBehaviour
 
         allowCountdown = true;
         isLevelEnding  = false;
+        hasLevelEnded  = false;
 
         playedCountdownFx = false;
     }

@@ -226,6 +226,13 @@ public class LevelObjectTests : GameTest
 		StandIn.Run(2.6f);
 		Assert.Equal(0, d.player1Score);
 		Assert.Equal(0, d.player1BonusScore);
+		// A second base's countdown that runs out shows the bonus-lost image for its 3.5 s too.
+		Base();
+		DriveOnto(new Vector3(10, 0, 0));
+		StandIn.Run(2.5f + 20.1f + 3);
+		Assert.True(Find<GUITexture>("bonus_lost_tex").enabled);
+		StandIn.Run(0.6f);
+		Assert.False(Find<GUITexture>("bonus_lost_tex").enabled);
 	}
 
 	[Fact]
