@@ -972,9 +972,9 @@ public class HandleGameDescriptor : MonoBehaviour
 	 public virtual void LoadLevelNumber ()
 	 {
 		currLevel=PlayerPrefs.GetInt("current_level");
-		// Once every level is cleared, the next run starts again at level 1. A missing key reads
-		// as 0.
-		if(currLevel>maxLevels) //player has cleared all levels - start game over
+		// Once every level is cleared, the next run starts again at level 1, as does a run with no
+		// saved level (a missing key reads as 0).
+		if(currLevel>maxLevels || currLevel<1) //player has cleared all levels - start game over
 			currLevel=1;
 		copyOfCurrLevel=currLevel;
 	 }

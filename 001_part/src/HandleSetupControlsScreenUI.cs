@@ -42,6 +42,11 @@ public class HandleSetupControlsScreenUI : MonoBehaviour
 			gameObject.audio.Stop();
 		}
 		currLevel = PlayerPrefs.GetInt("current_level");
+		// With no saved level (a missing key reads as 0) the game goes on from level 1.
+		if (currLevel < 1)
+		{
+			currLevel = 1;
+		}
 		levelNrText = (GUIText)GameObject.Find("levelText").GetComponent(typeof(GUIText));
 		// D2 pads to two digits, so 7 shows as "07".
 		levelNrText.text = currLevel.ToString("D2");
@@ -94,9 +99,8 @@ public class HandleSetupControlsScreenUI : MonoBehaviour
 					StartCoroutine(ProceedWithLevelLoad(levelToLoad));
 				}
 			}
-			// Back is checked even during the frame that started a level load, so both may start a
-			// coroutine in the same frame.
-			if (cInput.GetButton("P1_Back"))
+			// Back is not taken in the frame that started a level load, so only one load starts.
+			if (cInput.GetButton("P1_Back") && !levelIsLoading)
 			{
 				levelIsLoading = true;
 				StartCoroutine(ProceedWithLevelLoad("GameTitleScreen"));

@@ -83,7 +83,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void TheJoinScreenJoinsBothPlayersAndStartsLevelOne()
 	{
-		PlayerPrefs.SetInt("current_level", 1);
+		// A first run: no level is saved yet, which counts as level 1.
 		Play("GameSetupControls");
 		Assert.Equal("01", Find<GUIText>("levelText").text);
 		Assert.Equal(new[] { "level_digit_0", "level_digit_1" }, Drawn());
@@ -96,6 +96,7 @@ public class MenuTests : GameTest
 		Tap("Return");
 		StandIn.Run(1.1f);
 		Assert.Equal("FullGameLevel1", Application.loadedLevelName);
+		Assert.Equal("01", Find<GUIText>("LevelNr").text);
 		Assert.Equal(1, PlayerPrefs.GetInt("player1_active"));
 		Assert.Equal(1, PlayerPrefs.GetInt("player2_active"));
 		Assert.Equal(36, PlayerPrefs.GetString("playthrough_guid").Length);
