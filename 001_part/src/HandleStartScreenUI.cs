@@ -16,7 +16,7 @@ public class HandleStartScreenUI : MonoBehaviour
 	
 	private bool levelIsLoading = false;
 
-	private AudioClip navSound;
+	public AudioClip navSound;
 
 	/// <summary>
 	/// 1 selects the OS X binding set, 0 the Windows one; Awake overwrites it on both platforms.
@@ -88,10 +88,9 @@ public class HandleStartScreenUI : MonoBehaviour
 		    cInput.SetKey("P2_RotateRight", "Joy2 Axis 1+", "H");
 		    cInput.SetAxis("P2_Rotate", "P2_RotateLeft", "P2_RotateRight");
 		
-		    // Player 2 move uses axis 1, the same axis as P2 rotate, so one stick direction drives
-		    // both.
-		    cInput.SetKey("P2_MoveForward", "Joy2 Axis 1+", "T");
-		    cInput.SetKey("P2_MoveBack", "Joy2 Axis 1-", "G");
+		    // Player 2 move uses axis 2, as player 1 does; axis 1 turns the tank.
+		    cInput.SetKey("P2_MoveForward", "Joy2 Axis 2+", "T");
+		    cInput.SetKey("P2_MoveBack", "Joy2 Axis 2-", "G");
 		    cInput.SetAxis("P2_Move", "P2_MoveForward", "P2_MoveBack");
 		    
 		    cInput.SetKey("P2_TurretRotateLeft", "Joy2 Axis 4-", "Y");
@@ -136,8 +135,8 @@ public class HandleStartScreenUI : MonoBehaviour
 		    cInput.SetKey("P2_RotateRight", "Joy2 Axis 1+", "H");
 		    cInput.SetAxis("P2_Rotate", "P2_RotateLeft", "P2_RotateRight");
 		
-		    cInput.SetKey("P2_MoveForward", "Joy2 Axis 1+", "T");
-		    cInput.SetKey("P2_MoveBack", "Joy2 Axis 1-", "G");
+		    cInput.SetKey("P2_MoveForward", "Joy2 Axis 2+", "T");
+		    cInput.SetKey("P2_MoveBack", "Joy2 Axis 2-", "G");
 		    cInput.SetAxis("P2_Move", "P2_MoveForward", "P2_MoveBack");
 		    
 		    cInput.SetKey("P2_TurretRotateLeft", "Joy2 Axis 4-", "Y");

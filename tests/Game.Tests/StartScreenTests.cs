@@ -38,6 +38,25 @@ public class StartScreenTests : GameTest
 		Assert.True(cInput.GetButton("P1_Start"));
 	}
 
+	[Theory]
+	[InlineData(RuntimePlatform.WindowsPlayer)]
+	[InlineData(RuntimePlatform.OSXPlayer)]
+	public void PlayerTwosStickDrivesOnItsSecondAxisAndTurnsOnItsFirst(RuntimePlatform platform)
+	{
+		Application.platform = platform;
+		LevelTests.PlayLevel(player2: true);
+		Transform red = GameObject.Find("pfRedTank").transform;
+		Vector3 start = red.position;
+		StandIn.SetAxis("Joy2 Axis 2", 1);
+		StandIn.Run(1);
+		Assert.InRange(Vector3.Distance(start, red.position), 0.5f, 100);
+		Assert.InRange(Vector3.Angle(Vector3.forward, red.forward), 0, 0.1f);
+		StandIn.SetAxis("Joy2 Axis 2", 0);
+		StandIn.SetAxis("Joy2 Axis 1", 1);
+		StandIn.Run(1);
+		Assert.InRange(Vector3.Angle(Vector3.forward, red.forward), 10, 180);
+	}
+
 	[Fact]
 	public void MusicFollowsTheSavedSettings()
 	{
