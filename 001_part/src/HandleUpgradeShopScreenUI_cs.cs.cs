@@ -86,7 +86,7 @@ public class HandleUpgradeShopScreenUI : MonoBehaviour
 				levelIsLoading = true;
 				StartCoroutine(ProceedWithLevelLoad());
 			}
-			if (cInput.GetButton("P1_Back"))
+			if (cInput.GetButtonUp("P1_Back"))
 			{
 				if (sfxIsOn)
 				{
@@ -233,7 +233,7 @@ public class HandleUpgradeShopScreenUI : MonoBehaviour
 				levelIsLoading = true;
 				StartCoroutine(ProceedWithLevelLoad());
 			}
-			if (cInput.GetButton("P2_Back"))
+			if (cInput.GetButtonUp("P2_Back"))
 			{
 				if (sfxIsOn)
 				{
