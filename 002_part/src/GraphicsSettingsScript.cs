@@ -139,6 +139,8 @@ public class GraphicsSettingsScript : MonoBehaviour
 
         #region DISPLAY CHECK
             
+            _fullScreen = Screen.fullScreen;
+
             if(Screen.fullScreen)
             {
                 _fullScreenOnOffText = _fullScreenOnText;
@@ -201,6 +203,16 @@ public class GraphicsSettingsScript : MonoBehaviour
             // On the first run the defaults are only written to PlayerPrefs; they are applied by
             // the load calls on the next start.
             SetInitialValues();   
+
+            // The window opens on those defaults (Good, Enabled, Medium, 1, 2x, the longest shadow
+            // distance, and the desktop size for AutoDetect), so an Apply saves what it shows.
+            _resGridInt = Math.Max(0, _supportedResolutionStrings.IndexOf(Screen.currentResolution.width + "x" + Screen.currentResolution.height));
+            _qualityGridInt = Math.Max(0, Array.IndexOf(_qualityNames, "Good"));
+            _anisoOnOffGridInt = 1;
+            _texResGridInt = 1;
+            _vsyncGridInt = 1;
+            _antiAliasingGridInt = 1;
+            _shadowDistanceGridInt = _maxShadowDistance;
         }
             else
             {

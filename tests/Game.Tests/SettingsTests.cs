@@ -66,9 +66,10 @@ public class SettingsTests : GameTest
 	}
 
 	[Fact]
-	public void AFirstRunStoresTheDefaultsWithoutApplyingThem()
+	public void AFirstRunStoresTheDefaultsWithoutApplyingThemAndTheWindowOpensOnThem()
 	{
 		StandIn.PrefsPath = Path.Combine(folder, "prefs.json");
+		Screen.SetResolution(1920, 1080, false);
 		Play("GameSettings");
 		Assert.Equal("AutoDetect", PlayerPrefs.GetString("_gfxResolution"));
 		Assert.Equal("Good", PlayerPrefs.GetString("_gfxQualityLevel"));
@@ -79,6 +80,17 @@ public class SettingsTests : GameTest
 		Assert.Equal(50f, PlayerPrefs.GetFloat("_gfxShadowDistance"));
 		Assert.Equal(5, StandIn.QualityLevel);
 		Assert.Contains("Good", File.ReadAllText(StandIn.PrefsPath));
+		Tap("Return");
+		StandIn.Click("Apply");
+		StandIn.Frame();
+		Assert.Equal(1920, Screen.width);
+		Assert.False(Screen.fullScreen);
+		Assert.Equal(3, StandIn.QualityLevel);
+		Assert.Equal(AnisotropicFiltering.Enable, QualitySettings.anisotropicFiltering);
+		Assert.Equal(1, QualitySettings.masterTextureLimit);
+		Assert.Equal(1, QualitySettings.vSyncCount);
+		Assert.Equal(2, QualitySettings.antiAliasing);
+		Assert.Equal(50f, QualitySettings.shadowDistance);
 	}
 
 	[Fact]
