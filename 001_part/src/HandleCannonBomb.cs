@@ -83,7 +83,7 @@ public class HandleCannonBomb : MonoBehaviour{
 	}
 	public virtual void  HandleCollisionContact( Collider collisionInfo  ){
 		// Contacts after Destroy has been requested still arrive this frame; isAlive, cleared by
-		// Deactivate, screens them out, and Unity's null check objects already destroyed.
+		// Deactivate, screens them out, as Unity's null check screens out destroyed objects.
 		if (gameObject && isAlive) {
 			if (collisionInfo.tag == "Player") {
 				Explode();
