@@ -132,17 +132,17 @@ public class EnemyTests : GameTest
 		return script;
 	}
 
-	static HandleRotatingTurretShootingAim AimingTurret(Vector3 position, out GameObject turret)
+	static HandleRotatingTurretShootingAim AimingTurret(Vector3 position)
 	{
-		var aim = Turret<HandleRotatingTurretShootingAim>("enemyTurretRotate", position, out turret);
+		var aim = Turret<HandleRotatingTurretShootingAim>("enemyTurretRotate", position, out GameObject turret);
 		aim.turretGunTip = Child(turret, "tip", new Vector3(0, 0, -0.8f), 180);
 		aim.bulletGobj = Scenes.Bullet("turretBullet", "bullet");
 		return aim;
 	}
 
-	static HandleRotatingTurretMissileAim MissileTurret(Vector3 position, out GameObject turret)
+	static HandleRotatingTurretMissileAim MissileTurret(Vector3 position)
 	{
-		var missile = Turret<HandleRotatingTurretMissileAim>("enemyMissileTurretRotate", position, out turret);
+		var missile = Turret<HandleRotatingTurretMissileAim>("enemyMissileTurretRotate", position, out GameObject turret);
 		missile.turretGunTip1 = Child(turret, "tip1", new Vector3(-0.2f, 0, -0.8f), 180);
 		missile.turretGunTip2 = Child(turret, "tip2", new Vector3(0.2f, 0, -0.8f), 180);
 		missile.bulletGobj = Rocket();
@@ -153,7 +153,8 @@ public class EnemyTests : GameTest
 	public void AnAimingTurretSweepsThenLocksOnAndFires()
 	{
 		HandleGameDescriptor d = Level();
-		var aim = AimingTurret(new Vector3(20, 0, 0), out GameObject turret);
+		var aim = AimingTurret(new Vector3(20, 0, 0));
+		GameObject turret = aim.turret;
 		StandIn.Run(1);
 		Assert.InRange(turret.transform.eulerAngles.y, 85, 92);
 		float energy = d.player1Energy;
@@ -171,7 +172,7 @@ public class EnemyTests : GameTest
 	public void AMissileTurretFiresRocketsFromAlternatingTipsThatHitTheTank()
 	{
 		HandleGameDescriptor d = Level();
-		MissileTurret(new Vector3(-3, 0, 3), out GameObject turret);
+		MissileTurret(new Vector3(-3, 0, 3));
 		float energy = d.player1Energy;
 		List<Vector3> shots = Spawns("rocket(Clone)", 3.5f);
 		Assert.Equal(2, shots.Count);
@@ -197,7 +198,7 @@ public class EnemyTests : GameTest
 		var at = new Vector3(0, 0, -3.5f);
 		GameObject gun = kind == "enemyTank" ? Place(Scenes.EnemyTank(), at)
 			: kind == "staticEnemyTank" ? StaticTank(at).tankTurret
-			: kind == "enemyTurretRotate" ? AimingTurret(at, out _).turret : MissileTurret(at, out _).turret;
+			: kind == "enemyTurretRotate" ? AimingTurret(at).turret : MissileTurret(at).turret;
 		StandIn.Run(3);
 		Assert.InRange(Vector3.Angle(-gun.transform.forward, red.transform.position - gun.transform.position), 0, 5);
 	}
