@@ -42,14 +42,14 @@ public class HandleBaseGrabUI : MonoBehaviour
         gameDescriptor = GameObject.Find("GameDescriptor");
         handleGameDescriptorComponent = gameDescriptor.GetComponent(typeof(HandleGameDescriptor)) as HandleGameDescriptor;
 
-        countdownText = ((GameObject)GameObject.Find("pfBaseGrabUI")).GetComponent(typeof(GUIText)) as GUIText;
+        countdownText = GameObject.Find("pfBaseGrabUI").GetComponent(typeof(GUIText)) as GUIText;
         countdownText.enabled = false;
 
-        gameCamera = (GameObject.Find("pfGameCamera").GetComponent(typeof(Camera)) as Camera) as Camera;
+        gameCamera = GameObject.Find("pfGameCamera").GetComponent(typeof(Camera)) as Camera;
 
         // Overrides the pfBaseGrabUI text found above, so the counter position is read from
         // OrigCounterText while the pfBaseGrabUI text stays hidden.
-        countdownText = (GameObject.Find("OrigCounterText").GetComponent(typeof(GUIText)) as GUIText) as GUIText;
+        countdownText = GameObject.Find("OrigCounterText").GetComponent(typeof(GUIText)) as GUIText;
     }
 
     //--------------------
@@ -90,7 +90,7 @@ public class HandleBaseGrabUI : MonoBehaviour
 
                 isLevelEnding = true;
 
-                GUITexture guiBonusLostComponent = ((GameObject)GameObject.Find("bonus_lost_tex")).GetComponent(typeof(GUITexture)) as GUITexture;
+                GUITexture guiBonusLostComponent = GameObject.Find("bonus_lost_tex").GetComponent(typeof(GUITexture)) as GUITexture;
                 guiBonusLostComponent.enabled = true;
 
                 StartCoroutine( EndLevel() );
@@ -104,7 +104,7 @@ public class HandleBaseGrabUI : MonoBehaviour
                 {
                 allowCountdown = false;
 
-                GUITexture guiBonusLostComponent = ((GameObject)GameObject.Find("bonus_lost_tex")).GetComponent(typeof(GUITexture)) as GUITexture;
+                GUITexture guiBonusLostComponent = GameObject.Find("bonus_lost_tex").GetComponent(typeof(GUITexture)) as GUITexture;
                 guiBonusLostComponent.enabled = false;
                 }
             }
@@ -137,13 +137,13 @@ public class HandleBaseGrabUI : MonoBehaviour
         // downward, so y is flipped before scaling to pixels.
         pixelCoords[1] = (int)( (1f - countdownText.transform.position.y) * gameCamera.pixelHeight - countdownText.pixelOffset.y );
 
-        fontTex = listOfCountdownFontNumbers[firstDigit] as Texture;
+        fontTex = listOfCountdownFontNumbers[firstDigit];
         Graphics.DrawTexture(new Rect(pixelCoords[0], pixelCoords[1], fontTex.width, fontTex.height), fontTex);
 
         // The second digit is placed right after the first digit's width.
         pixelCoords[0] = pixelCoords[0] + fontTex.width;
 
-        fontTex = listOfCountdownFontNumbers[secondDigit] as Texture;
+        fontTex = listOfCountdownFontNumbers[secondDigit];
         Graphics.DrawTexture(new Rect(pixelCoords[0], pixelCoords[1], fontTex.width, fontTex.height), fontTex);
     }
 
@@ -182,7 +182,7 @@ public class HandleBaseGrabUI : MonoBehaviour
         // The collected image shows only if the countdown is stopped with time left.
         if ( countdownTime > 0 )
             {
-            GUITexture guiBonusCollectedComponent = ((GameObject)GameObject.Find("bonus_collected_tex")).GetComponent(typeof(GUITexture)) as GUITexture;
+            GUITexture guiBonusCollectedComponent = GameObject.Find("bonus_collected_tex").GetComponent(typeof(GUITexture)) as GUITexture;
             guiBonusCollectedComponent.enabled = true;
             }
     }
@@ -194,9 +194,9 @@ public class HandleBaseGrabUI : MonoBehaviour
         GUITexture guiBonusCollectedComponent = null;
         GUITexture guiBonusLostComponent = null;
 
-        guiBonusCollectedComponent = ((GameObject)GameObject.Find("bonus_collected_tex")).GetComponent(typeof(GUITexture)) as GUITexture;
+        guiBonusCollectedComponent = GameObject.Find("bonus_collected_tex").GetComponent(typeof(GUITexture)) as GUITexture;
         guiBonusCollectedComponent.enabled = false;
-        guiBonusLostComponent = ((GameObject)GameObject.Find("bonus_lost_tex")).GetComponent(typeof(GUITexture)) as GUITexture;
+        guiBonusLostComponent = GameObject.Find("bonus_lost_tex").GetComponent(typeof(GUITexture)) as GUITexture;
         guiBonusLostComponent.enabled = false;
     }
 
@@ -214,7 +214,7 @@ public class HandleBaseGrabUI : MonoBehaviour
     {
         GUITexture enteringBaseTex = null;
 
-        enteringBaseTex = ((GameObject)GameObject.Find("entering_base_tex")).GetComponent(typeof(GUITexture)) as GUITexture;
+        enteringBaseTex = GameObject.Find("entering_base_tex").GetComponent(typeof(GUITexture)) as GUITexture;
         enteringBaseTex.enabled = flag;
 
         if ( flag == true )
@@ -234,7 +234,7 @@ public class HandleBaseGrabUI : MonoBehaviour
     {
         GUITexture exitingBaseTex = null;
 
-        exitingBaseTex = ((GameObject)GameObject.Find("exiting_base_tex")).GetComponent(typeof(GUITexture)) as GUITexture;
+        exitingBaseTex = GameObject.Find("exiting_base_tex").GetComponent(typeof(GUITexture)) as GUITexture;
         exitingBaseTex.enabled = flag;
 
         if ( flag == true )

@@ -62,7 +62,7 @@ public class HandleCannonBomb : MonoBehaviour{
 		isAlive = false;
 		// Destroy takes effect at the end of the frame, so the end notice below still runs on this
 		// instance.
-		Destroy((Object)gameObject);
+		Destroy(gameObject);
 		handleGameDescriptorComponent.PlayerEndedCannonbomb(shooterID);
 	}
 	public virtual void  Explode(){
@@ -99,7 +99,7 @@ public class HandleCannonBomb : MonoBehaviour{
 						Explode();
 						// Turret hits score 50, static tanks 100, moving tanks 200 and the boss
 						// eye 500.
-						handleGameDescriptorComponent.DisplayScore((int)(50), collisionInfo.gameObject.transform);
+						handleGameDescriptorComponent.DisplayScore(50, collisionInfo.gameObject.transform);
 						handleGameDescriptorComponent.ScoreEnemyTurretHit(shooterID);
 						var handleBulletTurret = (HandleRotatingTurretShootingAim)(collisionInfo.gameObject.GetComponent(typeof(HandleRotatingTurretShootingAim)));
 						handleBulletTurret.HandleBulletHit(shooterID);
@@ -107,7 +107,7 @@ public class HandleCannonBomb : MonoBehaviour{
 					}else {
 						if (collisionInfo.tag == "enemyMissileTurretRotate") {
 							Explode();
-							handleGameDescriptorComponent.DisplayScore((int)(50), collisionInfo.gameObject.transform);
+							handleGameDescriptorComponent.DisplayScore(50, collisionInfo.gameObject.transform);
 							handleGameDescriptorComponent.ScoreEnemyTurretHit(shooterID);
 							var handleBulletTurretMissile = (HandleRotatingTurretMissileAim)(collisionInfo.gameObject.GetComponent(typeof(HandleRotatingTurretMissileAim)));
 							handleBulletTurretMissile.HandleBulletHit(shooterID);
@@ -118,7 +118,7 @@ public class HandleCannonBomb : MonoBehaviour{
 								// passes through silently.
 								if (shooterID == 1 || shooterID == 2) {
 									Explode();
-									handleGameDescriptorComponent.DisplayScore((int)(200), collisionInfo.gameObject.transform);
+									handleGameDescriptorComponent.DisplayScore(200, collisionInfo.gameObject.transform);
 									handleGameDescriptorComponent.ScoreEnemyTankHit(shooterID);
 									var handleBulletTurretEnemyTank = (HandleEnemyTank)(collisionInfo.gameObject.GetComponent(typeof(HandleEnemyTank)));
 									handleBulletTurretEnemyTank.HandleBulletHit(shooterID);
@@ -128,7 +128,7 @@ public class HandleCannonBomb : MonoBehaviour{
 								if (collisionInfo.tag == "staticEnemyTank") {
 									if (shooterID == 1 || shooterID == 2) {
 										Explode();
-										handleGameDescriptorComponent.DisplayScore((int)(100), collisionInfo.gameObject.transform);
+										handleGameDescriptorComponent.DisplayScore(100, collisionInfo.gameObject.transform);
 										handleGameDescriptorComponent.ScoreStaticEnemyTankHit(shooterID);
 										var handleBulletTurretStaticEnemyTank = (HandleStaticEnemyTank)(collisionInfo.gameObject.GetComponent(typeof(HandleStaticEnemyTank)));
 										handleBulletTurretStaticEnemyTank.HandleBulletHit(shooterID);
@@ -138,7 +138,7 @@ public class HandleCannonBomb : MonoBehaviour{
 									if (collisionInfo.tag == "bossSpiralEye") {
 										if (shooterID == 1 || shooterID == 2) {
 											Explode();
-											handleGameDescriptorComponent.DisplayScore((int)(500), collisionInfo.gameObject.transform);
+											handleGameDescriptorComponent.DisplayScore(500, collisionInfo.gameObject.transform);
 											handleGameDescriptorComponent.ScoreSpiralEyeHit(shooterID);
 											var handleBulletSpiralEyes = (HandleBossSpiralEyes)(collisionInfo.gameObject.GetComponent(typeof(HandleBossSpiralEyes)));
 											handleBulletSpiralEyes.HandleBulletHit(shooterID);

@@ -17,7 +17,7 @@ public class HandleCreditsScreenUI : MonoBehaviour
 	public virtual void Start ()
 	{
 		LoadAudioSettings();
-		var mainCamera = (GameObject)GameObject.Find("Main Camera");
+		var mainCamera = GameObject.Find("Main Camera");
 		if (mainCamera != null)
 		{
 			if (musicIsOn)

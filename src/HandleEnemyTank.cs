@@ -203,7 +203,7 @@ public class HandleEnemyTank : MonoBehaviour{
 						currState = stateApproach;
 					}
 				}
-				gameObject.transform.Rotate((float)(0), doRotate, (float)(0));
+				gameObject.transform.Rotate(0, doRotate, 0);
 			}
 		}
 	}

@@ -642,7 +642,7 @@ public class HandleGameDescriptor : MonoBehaviour
 		xyCoords[0]=(int)(levelNrText.transform.position.x*gameCamera.pixelWidth+levelNrText.pixelOffset.x);
 		xyCoords[1]=(int)((1-levelNrText.transform.position.y)*gameCamera.pixelHeight-levelNrText.pixelOffset.y);
 		
-		texTmp=ListOfLevelFontNumbers[lvl_1] as Texture;
+		texTmp=ListOfLevelFontNumbers[lvl_1];
 		
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
@@ -650,7 +650,7 @@ public class HandleGameDescriptor : MonoBehaviour
 		// widths.
 		xyCoords[0]+=texTmp.width; //advance to the right for next char texture
 		
-		texTmp=ListOfLevelFontNumbers[lvl_2] as Texture;
+		texTmp=ListOfLevelFontNumbers[lvl_2];
 		
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 	 }
@@ -667,49 +667,49 @@ public class HandleGameDescriptor : MonoBehaviour
 			
 	 	// A score is always drawn as five digits with leading zeros. For example, 1234 shows as
 	 	// 01234. Scores of 100000 or more would index past the digit glyphs.
-	 	int score_10000=(int)scoreVal/10000;
-		scoreVal=scoreVal-(int)(scoreVal/10000)*10000;
+	 	int score_10000=scoreVal/10000;
+		scoreVal=scoreVal-(scoreVal/10000)*10000;
 	 
-	 	int score_01000=(int)scoreVal/1000;
-		scoreVal=scoreVal-(int)(scoreVal/1000)*1000;
+	 	int score_01000=scoreVal/1000;
+		scoreVal=scoreVal-(scoreVal/1000)*1000;
 	 
 	 	
-			int score_00100=(int)scoreVal/100;
-		scoreVal=scoreVal-(int)(scoreVal/100)*100;   
+			int score_00100=scoreVal/100;
+		scoreVal=scoreVal-(scoreVal/100)*100;   
 	 
 	 
-	 	int score_00010=(int)scoreVal/10;
+	 	int score_00010=scoreVal/10;
 		int score_00001=scoreVal%10;
 
 			
 		xyCoords[0]=(int)(anchor.transform.position.x*gameCamera.pixelWidth+anchor.pixelOffset.x);
 		xyCoords[1]=(int)((1-anchor.transform.position.y)*gameCamera.pixelHeight-anchor.pixelOffset.y);
 		
-		texTmp=ListOfScoreFontNumbers[score_10000] as Texture;
+		texTmp=ListOfScoreFontNumbers[score_10000];
 		
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		xyCoords[0]+=texTmp.width; //advance to the right for next char texture
 		
-		texTmp=ListOfScoreFontNumbers[score_01000] as Texture;
+		texTmp=ListOfScoreFontNumbers[score_01000];
 		
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		xyCoords[0]+=texTmp.width;
 		
-		texTmp=ListOfScoreFontNumbers[score_00100] as Texture;
+		texTmp=ListOfScoreFontNumbers[score_00100];
 		
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		xyCoords[0]+=texTmp.width;
 		
-		texTmp=ListOfScoreFontNumbers[score_00010] as Texture;
+		texTmp=ListOfScoreFontNumbers[score_00010];
 		
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		xyCoords[0]+=texTmp.width;
 		
-		texTmp=ListOfScoreFontNumbers[score_00001] as Texture;
+		texTmp=ListOfScoreFontNumbers[score_00001];
 		
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
@@ -729,15 +729,15 @@ public class HandleGameDescriptor : MonoBehaviour
 
 		// A bonus score is drawn as a plus sign followed by four digits. For example, 250 shows as
 		// +0250.
-		int score_01000=(int)scoreVal/1000;
-		scoreVal=scoreVal-(int)(scoreVal/1000)*1000;
+		int score_01000=scoreVal/1000;
+		scoreVal=scoreVal-(scoreVal/1000)*1000;
 	 
 	 	
-		int score_00100=(int)scoreVal/100;
-		scoreVal=scoreVal-(int)(scoreVal/100)*100;   
+		int score_00100=scoreVal/100;
+		scoreVal=scoreVal-(scoreVal/100)*100;   
 	 
 	 
-	 	int score_00010=(int)scoreVal/10;
+	 	int score_00010=scoreVal/10;
 		int score_00001=scoreVal%10;
 
 			
@@ -745,31 +745,31 @@ public class HandleGameDescriptor : MonoBehaviour
 		xyCoords[1]=(int)((1-anchor.transform.position.y)*gameCamera.pixelHeight-anchor.pixelOffset.y);
 		
 		// Index 10 of the score font is the plus glyph, so the array needs at least 11 entries.
-		texTmp=ListOfScoreFontNumbers[10] as Texture; //show plus separator symbol
+		texTmp=ListOfScoreFontNumbers[10]; //show plus separator symbol
 		
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		xyCoords[0]+=texTmp.width; //advance to the right for next char texture
 		
-		texTmp=ListOfScoreFontNumbers[score_01000] as Texture;
+		texTmp=ListOfScoreFontNumbers[score_01000];
 		
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		xyCoords[0]+=texTmp.width;
 		
-		texTmp=ListOfScoreFontNumbers[score_00100] as Texture;
+		texTmp=ListOfScoreFontNumbers[score_00100];
 		
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		xyCoords[0]+=texTmp.width;
 		
-		texTmp=ListOfScoreFontNumbers[score_00010] as Texture;
+		texTmp=ListOfScoreFontNumbers[score_00010];
 		
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		xyCoords[0]+=texTmp.width;
 		
-		texTmp=ListOfScoreFontNumbers[score_00001] as Texture;
+		texTmp=ListOfScoreFontNumbers[score_00001];
 		
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
@@ -790,10 +790,10 @@ public class HandleGameDescriptor : MonoBehaviour
 			
 	 	// For example, energy 57.8 is truncated to 57, giving hundreds 0, tens 5 and units 7. The
 	 	// hundreds digit is shown only at 100 or more, and tens only at 10 or more.
-	 	int score_100=(int)scoreVal/100;
-		scoreVal-=(int)(scoreVal/100)*100;
+	 	int score_100=scoreVal/100;
+		scoreVal-=(scoreVal/100)*100;
 		
-		int score_010=(int)scoreVal/10;
+		int score_010=scoreVal/10;
 		int score_001=scoreVal%10;
 		
 		//Energy lvl
@@ -806,25 +806,25 @@ public class HandleGameDescriptor : MonoBehaviour
 		
 		if(player1Energy>=100)
 		{
-			texTmp=ListOfBatteryFontNumbers[score_100] as Texture;
+			texTmp=ListOfBatteryFontNumbers[score_100];
 			Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 			xyCoords[0]+=texTmp.width; //advance to the right for next char texture
 		}
 		
 		if(player1Energy>=10)
 		{
-			texTmp=ListOfBatteryFontNumbers[score_010] as Texture;
+			texTmp=ListOfBatteryFontNumbers[score_010];
 			Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 			xyCoords[0]+=texTmp.width;
 		}
 		
-		texTmp=ListOfBatteryFontNumbers[score_001] as Texture;
+		texTmp=ListOfBatteryFontNumbers[score_001];
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 
 		xyCoords[0]+=texTmp.width;
 		
 		// Index 10 of the battery font is the percent sign, drawn after the energy digits.
-		texTmp=ListOfBatteryFontNumbers[10] as Texture; //show '%' symbol
+		texTmp=ListOfBatteryFontNumbers[10]; //show '%' symbol
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		//Stars count
@@ -834,7 +834,7 @@ public class HandleGameDescriptor : MonoBehaviour
 		
 		// Star, shield, smart bomb and cannon counts index the 0 to 9 glyphs directly, so each
 		// count must stay between 0 and 9.
-		texTmp=ListOfBatteryFontNumbers[player1Stars] as Texture;
+		texTmp=ListOfBatteryFontNumbers[player1Stars];
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		//Force field count
@@ -845,21 +845,21 @@ public class HandleGameDescriptor : MonoBehaviour
 		xyCoords[0]=(int)(gtmp.transform.position.x*gameCamera.pixelWidth+gtmp.pixelOffset.x);
 		xyCoords[1]=(int)((1-gtmp.transform.position.y)*gameCamera.pixelHeight-gtmp.pixelOffset.y-ListOfBatteryFontNumbers[0].height);
 		
-		texTmp=ListOfBatteryFontNumbers[player1Shields] as Texture;
+		texTmp=ListOfBatteryFontNumbers[player1Shields];
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		gtmp=(GUIText)(GameObject.Find("pl1_nos_smarts")).GetComponent(typeof(GUIText));
 		xyCoords[0]=(int)(gtmp.transform.position.x*gameCamera.pixelWidth+gtmp.pixelOffset.x);
 		xyCoords[1]=(int)((1-gtmp.transform.position.y)*gameCamera.pixelHeight-gtmp.pixelOffset.y-ListOfBatteryFontNumbers[0].height);
 		
-		texTmp=ListOfBatteryFontNumbers[player1Smarts] as Texture;
+		texTmp=ListOfBatteryFontNumbers[player1Smarts];
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		gtmp=(GUIText)(GameObject.Find("pl1_nos_cannons")).GetComponent(typeof(GUIText));
 		xyCoords[0]=(int)(gtmp.transform.position.x*gameCamera.pixelWidth+gtmp.pixelOffset.x);
 		xyCoords[1]=(int)((1-gtmp.transform.position.y)*gameCamera.pixelHeight-gtmp.pixelOffset.y-ListOfBatteryFontNumbers[0].height);
 		
-		texTmp=ListOfBatteryFontNumbers[player1Cannons] as Texture;
+		texTmp=ListOfBatteryFontNumbers[player1Cannons];
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		//player remaining icons
@@ -889,10 +889,10 @@ public class HandleGameDescriptor : MonoBehaviour
 		if(scoreVal<0)
 			scoreVal=0;
 			
-	 	int score_100=(int)scoreVal/100;
-		scoreVal-=(int)(scoreVal/100)*100;
+	 	int score_100=scoreVal/100;
+		scoreVal-=(scoreVal/100)*100;
 		
-	 	int score_010=(int)scoreVal/10;
+	 	int score_010=scoreVal/10;
 		int score_001=scoreVal%10;
 		
 		//Energy lvl
@@ -901,24 +901,24 @@ public class HandleGameDescriptor : MonoBehaviour
 		xyCoords[0]=(int)(player2EnergyText.transform.position.x*gameCamera.pixelWidth+player2EnergyText.pixelOffset.x);
 		xyCoords[1]=(int)((1-player2EnergyText.transform.position.y)*gameCamera.pixelHeight-player2EnergyText.pixelOffset.y-ListOfBatteryFontNumbers[0].height);
 		
-		texTmp=ListOfBatteryFontNumbers[score_100] as Texture;
+		texTmp=ListOfBatteryFontNumbers[score_100];
 		if(player2Energy>=100)
 			Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		xyCoords[0]+=texTmp.width; //advance to the right for next char texture
 		
-		texTmp=ListOfBatteryFontNumbers[score_010] as Texture;
+		texTmp=ListOfBatteryFontNumbers[score_010];
 		if(player2Energy>=10)
 			Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		xyCoords[0]+=texTmp.width;
 		
-		texTmp=ListOfBatteryFontNumbers[score_001] as Texture;
+		texTmp=ListOfBatteryFontNumbers[score_001];
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		xyCoords[0]+=texTmp.width;
 		
-		texTmp=ListOfBatteryFontNumbers[10] as Texture; //show '%' symbol
+		texTmp=ListOfBatteryFontNumbers[10]; //show '%' symbol
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		
@@ -927,7 +927,7 @@ public class HandleGameDescriptor : MonoBehaviour
 		xyCoords[0]=(int)(player2StarText.transform.position.x*gameCamera.pixelWidth+player2StarText.pixelOffset.x);
 		xyCoords[1]=(int)((1-player2StarText.transform.position.y)*gameCamera.pixelHeight-player2StarText.pixelOffset.y-ListOfBatteryFontNumbers[0].height);
 		
-		texTmp=ListOfBatteryFontNumbers[player2Stars] as Texture;
+		texTmp=ListOfBatteryFontNumbers[player2Stars];
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		//Force field count
@@ -938,21 +938,21 @@ public class HandleGameDescriptor : MonoBehaviour
 		xyCoords[0]=(int)(gtmp.transform.position.x*gameCamera.pixelWidth+gtmp.pixelOffset.x);
 		xyCoords[1]=(int)((1-gtmp.transform.position.y)*gameCamera.pixelHeight-gtmp.pixelOffset.y-ListOfBatteryFontNumbers[0].height);
 		
-		texTmp=ListOfBatteryFontNumbers[player2Shields] as Texture;
+		texTmp=ListOfBatteryFontNumbers[player2Shields];
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		gtmp=(GUIText)(GameObject.Find("pl2_nos_smarts")).GetComponent(typeof(GUIText));
 		xyCoords[0]=(int)(gtmp.transform.position.x*gameCamera.pixelWidth+gtmp.pixelOffset.x);
 		xyCoords[1]=(int)((1-gtmp.transform.position.y)*gameCamera.pixelHeight-gtmp.pixelOffset.y-ListOfBatteryFontNumbers[0].height);
 		
-		texTmp=ListOfBatteryFontNumbers[player2Smarts] as Texture;
+		texTmp=ListOfBatteryFontNumbers[player2Smarts];
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 		
 		gtmp=(GUIText)(GameObject.Find("pl2_nos_cannons")).GetComponent(typeof(GUIText));
 		xyCoords[0]=(int)(gtmp.transform.position.x*gameCamera.pixelWidth+gtmp.pixelOffset.x);
 		xyCoords[1]=(int)((1-gtmp.transform.position.y)*gameCamera.pixelHeight-gtmp.pixelOffset.y-ListOfBatteryFontNumbers[0].height);
 		
-		texTmp=ListOfBatteryFontNumbers[player2Cannons] as Texture;
+		texTmp=ListOfBatteryFontNumbers[player2Cannons];
 		Graphics.DrawTexture(new Rect(xyCoords[0],xyCoords[1],texTmp.width,texTmp.height),texTmp);
 			  
 		//player remaining icons

@@ -276,7 +276,7 @@ public class HandleRotatingTurretMissileAim: MonoBehaviour
 	      	// Iterates backwards so RemoveAt does not skip the next entry.
 	      	for(int i=bulletGameObjects.Count-1; i>=0; --i)
 	      	{
-	        	GameObject c_obj = bulletGameObjects[i] as GameObject;
+	        	GameObject c_obj = bulletGameObjects[i];
 	        	// Projectiles destroyed elsewhere are dropped here to keep both lists aligned.
 	        	if(c_obj == null)
 	        	{
@@ -340,7 +340,7 @@ public class HandleRotatingTurretMissileAim: MonoBehaviour
 	{
     	for(int i = bulletGameObjects.Count-1;i>=0;i--)
     	{
-      		GameObject c_obj = bulletGameObjects[i] as GameObject;
+      		GameObject c_obj = bulletGameObjects[i];
       		if(c_obj)
       		{
         		GameObject.Destroy(c_obj);

@@ -268,7 +268,7 @@ public class HandleRotatingTurretShootingAim: MonoBehaviour
 	      	// Iterates backwards so RemoveAt does not skip the next entry.
 	      	for(int i=bulletGameObjects.Count-1; i>=0; --i)
 	      	{
-	        	GameObject c_obj = bulletGameObjects[i] as GameObject;
+	        	GameObject c_obj = bulletGameObjects[i];
 	        	if(c_obj == null)
 	        	{
 	          		bulletGameObjects.RemoveAt(i);
@@ -329,7 +329,7 @@ public class HandleRotatingTurretShootingAim: MonoBehaviour
 	{
     	for(int i = bulletGameObjects.Count-1;i>=0;i--)
     	{
-      		GameObject c_obj = bulletGameObjects[i] as GameObject;
+      		GameObject c_obj = bulletGameObjects[i];
       		if(c_obj)
       		{
         		GameObject.Destroy(c_obj);

@@ -162,16 +162,16 @@ public class HandleSetupControlsScreenUI : MonoBehaviour
 		levelNrTextPixelPos = new int[2];
 		// Splits the level into tens and units digits, so 12 gives textures 1 and 2; levels above
 		// 99 would index past 9.
-		levelNrFontTexture0 = (int)(currLevel/10);
-		levelNrFontTexture1 = (int)(currLevel%10);
+		levelNrFontTexture0 = currLevel/10;
+		levelNrFontTexture1 = currLevel%10;
 		// Converts the GUIText viewport position to pixels, flipping y because GUI space grows
 		// downward; the second digit is drawn right after the first.
 		levelNrTextPixelPos[0] = (int)(levelNrText.transform.position.x*gameCamera.pixelWidth + levelNrText.pixelOffset.x);
 		levelNrTextPixelPos[1] = (int)((1.0f-levelNrText.transform.position.y)*gameCamera.pixelHeight - levelNrText.pixelOffset.y);
-		o = ListOfLevelFontNumbers[levelNrFontTexture0] as Texture;
+		o = ListOfLevelFontNumbers[levelNrFontTexture0];
 		Graphics.DrawTexture(new Rect(levelNrTextPixelPos[0], levelNrTextPixelPos[1], (float)o.width, (float)o.height), o);
 		levelNrTextPixelPos[0] = levelNrTextPixelPos[0] + o.width;
-		o = ListOfLevelFontNumbers[levelNrFontTexture1] as Texture;
+		o = ListOfLevelFontNumbers[levelNrFontTexture1];
 		Graphics.DrawTexture(new Rect(levelNrTextPixelPos[0], levelNrTextPixelPos[1], (float)o.width, (float)o.height), o);
 	}
 

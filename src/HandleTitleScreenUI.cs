@@ -250,53 +250,53 @@ public class HandleTitleScreenUI : MonoBehaviour
     {
         if ( prevMenuIndex == 0 )
             {
-            ( ((GameObject)GameObject.Find("start_new_game_texture")).GetComponent(typeof(GUITexture)) as GUITexture ).texture = start_new_game_texture_off;
+            ( GameObject.Find("start_new_game_texture").GetComponent(typeof(GUITexture)) as GUITexture ).texture = start_new_game_texture_off;
             }
         else if ( prevMenuIndex == 1 )
             {
-            ( ((GameObject)GameObject.Find("continue_last_game_texture")).GetComponent(typeof(GUITexture)) as GUITexture ).texture = continue_game_texture_off;
+            ( GameObject.Find("continue_last_game_texture").GetComponent(typeof(GUITexture)) as GUITexture ).texture = continue_game_texture_off;
             }
         else if ( prevMenuIndex == 2 )
             {
-            ( ((GameObject)GameObject.Find("controls_info_texture")).GetComponent(typeof(GUITexture)) as GUITexture ).texture = controls_info_texture_off;
+            ( GameObject.Find("controls_info_texture").GetComponent(typeof(GUITexture)) as GUITexture ).texture = controls_info_texture_off;
             }
         else if ( prevMenuIndex == 3 )
             {
-            ( ((GameObject)GameObject.Find("settings_texture")).GetComponent(typeof(GUITexture)) as GUITexture ).texture = settings_texture_off;
+            ( GameObject.Find("settings_texture").GetComponent(typeof(GUITexture)) as GUITexture ).texture = settings_texture_off;
             }
         else if ( prevMenuIndex == 4 )
             {
-            ( ((GameObject)GameObject.Find("credits_info_texture")).GetComponent(typeof(GUITexture)) as GUITexture ).texture = credits_info_texture_off;
+            ( GameObject.Find("credits_info_texture").GetComponent(typeof(GUITexture)) as GUITexture ).texture = credits_info_texture_off;
             }
         else if ( prevMenuIndex == 5 )
             {
-            ( ((GameObject)GameObject.Find("quit_game_texture")).GetComponent(typeof(GUITexture)) as GUITexture ).texture = quit_game_texture_off;
+            ( GameObject.Find("quit_game_texture").GetComponent(typeof(GUITexture)) as GUITexture ).texture = quit_game_texture_off;
             }
 
 
         if ( currMenuIndex == 0 )
             {
-            ( ((GameObject)GameObject.Find("start_new_game_texture")).GetComponent(typeof(GUITexture)) as GUITexture ).texture = start_new_game_texture_on;
+            ( GameObject.Find("start_new_game_texture").GetComponent(typeof(GUITexture)) as GUITexture ).texture = start_new_game_texture_on;
             }
         else if ( currMenuIndex == 1 )
             {
-            ( ((GameObject)GameObject.Find("continue_last_game_texture")).GetComponent(typeof(GUITexture)) as GUITexture ).texture = continue_game_texture_on;
+            ( GameObject.Find("continue_last_game_texture").GetComponent(typeof(GUITexture)) as GUITexture ).texture = continue_game_texture_on;
             }
         else if ( currMenuIndex == 2 )
             {
-            ( ((GameObject)GameObject.Find("controls_info_texture")).GetComponent(typeof(GUITexture)) as GUITexture ).texture = controls_info_texture_on;
+            ( GameObject.Find("controls_info_texture").GetComponent(typeof(GUITexture)) as GUITexture ).texture = controls_info_texture_on;
             }
         else if ( currMenuIndex == 3 )
             {
-            ( ((GameObject)GameObject.Find("settings_texture")).GetComponent(typeof(GUITexture)) as GUITexture ).texture = settings_texture_on;
+            ( GameObject.Find("settings_texture").GetComponent(typeof(GUITexture)) as GUITexture ).texture = settings_texture_on;
             }
         else if ( currMenuIndex == 4 )
             {
-            ( ((GameObject)GameObject.Find("credits_info_texture")).GetComponent(typeof(GUITexture)) as GUITexture ).texture = credits_info_texture_on;
+            ( GameObject.Find("credits_info_texture").GetComponent(typeof(GUITexture)) as GUITexture ).texture = credits_info_texture_on;
             }
         else if ( currMenuIndex == 5 )
             {
-            ( ((GameObject)GameObject.Find("quit_game_texture")).GetComponent(typeof(GUITexture)) as GUITexture ).texture = quit_game_texture_on;
+            ( GameObject.Find("quit_game_texture").GetComponent(typeof(GUITexture)) as GUITexture ).texture = quit_game_texture_on;
             }
     }
 }

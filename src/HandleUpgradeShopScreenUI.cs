@@ -393,12 +393,12 @@ public class HandleUpgradeShopScreenUI : MonoBehaviour
 		num[0] = (int) (levelNrText.transform.position.x * gameCamera.pixelWidth + levelNrText.pixelOffset.x);
 		// Viewport y grows upward but GUI drawing y grows downward, hence the 1 - y flip.
 		num[1] = (int) ((1F - levelNrText.transform.position.y) * gameCamera.pixelHeight - levelNrText.pixelOffset.y);
-		theLevelFontNr = ListOfLevelFontNumbers[Tens] as Texture;
+		theLevelFontNr = ListOfLevelFontNumbers[Tens];
 		Graphics.DrawTexture(new Rect(num[0], num[1], theLevelFontNr.width, theLevelFontNr.height), theLevelFontNr);
 		// The units digit is drawn directly right of the tens digit, offset by the tens texture's
 		// width.
 		num[0] = num[0] + theLevelFontNr.width;
-		theLevelFontNr = ListOfLevelFontNumbers[Units] as Texture;
+		theLevelFontNr = ListOfLevelFontNumbers[Units];
 		Graphics.DrawTexture(new Rect(num[0], num[1], theLevelFontNr.width, theLevelFontNr.height), theLevelFontNr);
 	}
 

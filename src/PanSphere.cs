@@ -31,14 +31,14 @@ public class PanSphere : UnityEngine.MonoBehaviour{
 	}
 	
 	public virtual void OnCollisionEnter(Collision collision){
-		MonoBehaviour.print((object)"OnCollisionEnter");
+		MonoBehaviour.print("OnCollisionEnter");
 	}
 	
 	public virtual void OnCollisionStay(Collision collision){
-		MonoBehaviour.print((object)"OnCollisionStay");
+		MonoBehaviour.print("OnCollisionStay");
 	}
 	
 	public virtual void OnCollisionExit(Collision collision){
-		MonoBehaviour.print((object)"OnCollisionExit");
+		MonoBehaviour.print("OnCollisionExit");
 	}
 }
