@@ -22,9 +22,7 @@ public class BurstEmitterHandler : MonoBehaviour
 
     public virtual void Update()
     {
-    	const bool bTrue = true;
-    
-        if (handleGameDescriptorComponent.isGamePaused == bTrue)
+        if (handleGameDescriptorComponent.isGamePaused)
         {
             return;
         }

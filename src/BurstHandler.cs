@@ -26,8 +26,7 @@ public class BurstHandler : MonoBehaviour
 
     public virtual void Update()
     {
-    	const bool bTrue = true;
-        if (handleGameDescriptorComponent.isGamePaused == bTrue)
+        if (handleGameDescriptorComponent.isGamePaused)
             return;
 
         float dt = Time.deltaTime;

@@ -23,12 +23,10 @@ public class ControlCameraFollowing : MonoBehaviour
 
     public virtual void Update()
     {
-        const bool bTrue = true;
-
         var pos = this.transform.position;
         var tgtPos = new Vector3(0,0,0);
         
-        if (handleGameDescriptorComponent.player2Active == bTrue)
+        if (handleGameDescriptorComponent.player2Active)
         {
             // Retried each frame while player 2 is active and the red tank has not been found.
             if (secondFocusObj == null)
@@ -41,15 +39,15 @@ public class ControlCameraFollowing : MonoBehaviour
         if (!handleGameDescriptorComponent.player1Active && !handleGameDescriptorComponent.player2Active)
             return;
         
-        if (handleGameDescriptorComponent.player1Active == bTrue && !handleGameDescriptorComponent.player2Active)
+        if (handleGameDescriptorComponent.player1Active && !handleGameDescriptorComponent.player2Active)
         {
             tgtPos = firstFocusObj.transform.position;
         }
-        else if (!handleGameDescriptorComponent.player1Active && handleGameDescriptorComponent.player2Active == bTrue)
+        else if (!handleGameDescriptorComponent.player1Active && handleGameDescriptorComponent.player2Active)
         {
             tgtPos = secondFocusObj.transform.position;
         }
-        else if (handleGameDescriptorComponent.player1Active == bTrue && handleGameDescriptorComponent.player2Active == bTrue)
+        else if (handleGameDescriptorComponent.player1Active && handleGameDescriptorComponent.player2Active)
         {
             tgtPos.x = (firstFocusObj.transform.position.x + secondFocusObj.transform.position.x) / 2;
             tgtPos.y = (firstFocusObj.transform.position.y + secondFocusObj.transform.position.y) / 2;

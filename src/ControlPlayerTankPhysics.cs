@@ -71,20 +71,19 @@ handleGameDescriptorComponent = (HandleGameDescriptor)gameDescriptor.GetComponen
 bulletSpeed = 7.5f + handleGameDescriptorComponent.GetPlayerShotPowerFactor(playerID) * 1.11f;
 }
 public virtual void Update(){
-var boolTrue = true;
 // Inactive or paused players skip everything below, including HandleBullets, so their live bullets
 // stop in place until play resumes.
 if (handleGameDescriptorComponent.CheckPlayerActive(playerID) == false) {
 return;
 }
-if (handleGameDescriptorComponent.isGamePaused == boolTrue) {
+if (handleGameDescriptorComponent.isGamePaused) {
 return;
 }
 var deltaTime = Time.deltaTime;
 HandleBullets(deltaTime);
 // Spawn blinking takes precedence over hit blinking. A hit timer only counts down once spawn
 // protection has ended.
-if (isSpawned == boolTrue) {
+if (isSpawned) {
 spawnedCountdown -= deltaTime;
 if (spawnedCountdown >= 0) {
 DoSpawnBlinking();
@@ -93,7 +92,7 @@ StopSpawnBlinking();
 SetBlinkState(false);
 }
 } else {
-if (isHit == boolTrue) {
+if (isHit) {
 hitBlinkCountdown -= deltaTime;
 if (hitBlinkCountdown < 0) {
 StopHitBlinking();
@@ -113,7 +112,7 @@ if (pressedFire == false) {
 // The second fire button is only checked when the first is not held, so either button fires.
 pressedFire = cInput.GetButton(playerFire2Cmd);
 }
-if (pressedFire == boolTrue) {
+if (pressedFire) {
 Quaternion bulletRotation;
 bulletRotation = Quaternion.identity;
 if (handleGameDescriptorComponent.GetGlobalSfxSetting()) {
@@ -123,7 +122,7 @@ audio.PlayOneShot(shotSoundEffect);
 // When a target is in the cone, the bullet is rotated straight at it. Otherwise it leaves along
 // the turret tip's own rotation.
 FindNearestEnemyTarget();
-if (autoAimFoundTarget == boolTrue) {
+if (autoAimFoundTarget) {
 bulletRotation = autoAimTargetQuat;
 } else {
 bulletRotation = tankTurretTip.transform.rotation;

@@ -31,8 +31,7 @@ doorState = doorStateClosed;
 startTime = Time.time;
 }
 public virtual void Update(){
-var boolVal = true;
-if (handleGameDescriptorComponent.isGamePaused == boolVal) {
+if (handleGameDescriptorComponent.isGamePaused) {
 return;
 }
 // The offset is counted only in unpaused frames.

@@ -24,8 +24,7 @@ public class HandleBossSpiral : MonoBehaviour
 
     public virtual void Update()
     {
-        const bool bTrue = true;
-        if (handleGameDescriptorComponent.isGamePaused == bTrue)
+        if (handleGameDescriptorComponent.isGamePaused)
         {
             return;
         }

@@ -47,13 +47,12 @@ public class HandleBossSpiralLauncherTip : MonoBehaviour
 
     public virtual void Update()
     {
-        const bool bTrue = true;
-        if (handleGameDescriptorComponent.isGamePaused == bTrue)
+        if (handleGameDescriptorComponent.isGamePaused)
         {
             return;
         }
 
-        if (handleGameDescriptorComponent.player2Active == bTrue && targetObj2 == null)
+        if (handleGameDescriptorComponent.player2Active && targetObj2 == null)
         {
             targetObj2 = GameObject.Find("pfRedTank");
         }

@@ -43,15 +43,14 @@ public class HandleBossSpiralTurretTip : MonoBehaviour
 
     public virtual void Update()
     {
-        const bool bTrue = true;
-        if (handleGameDescriptorComponent.isGamePaused == bTrue)
+        if (handleGameDescriptorComponent.isGamePaused)
         {
             return;
         }
 
         // Retries the red tank lookup each frame while player 2 is active and the tank has not
         // been found.
-        if (handleGameDescriptorComponent.player2Active == bTrue)
+        if (handleGameDescriptorComponent.player2Active)
         {
             if (targetObj2 == null)
             {

@@ -25,12 +25,11 @@ public class HandleCannonBomb : MonoBehaviour{
 	public virtual void  Start(){
 	}
 	public virtual void  Update(){
-		var flag = true;
 		// Nothing moves until Launch has run, which also fetches the descriptor used below.
 		if (!isAlive) {
 			return;
 		}
-		if (handleGameDescriptorComponent.isGamePaused == flag || handleGameDescriptorComponent.isWarping == flag) {
+		if (handleGameDescriptorComponent.isGamePaused || handleGameDescriptorComponent.isWarping) {
 			return;
 		}
 		var currDelta = new float();

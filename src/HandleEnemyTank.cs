@@ -72,12 +72,11 @@ public class HandleEnemyTank : MonoBehaviour{
 		aquirePause = 0;
 	}
 	public virtual void  Update(){
-		var flag = true;
-		if (handleGameDescriptorComponent.isGamePaused == flag || handleGameDescriptorComponent.isWarping == flag) {
+		if (handleGameDescriptorComponent.isGamePaused || handleGameDescriptorComponent.isWarping) {
 			return;
 		}
 		// Player two may join after Start, so the red tank is searched for again until found.
-		if (handleGameDescriptorComponent.player2Active == flag && targetObj2 == null) {
+		if (handleGameDescriptorComponent.player2Active && targetObj2 == null) {
 			targetObj2 = GameObject.Find("pfRedTank");
 		}
 		var currDelta = new float();
@@ -101,7 +100,6 @@ public class HandleEnemyTank : MonoBehaviour{
 		}
 	}
 	public virtual void  HandleStateScan( float currDelta  ){
-		var flag = true;
 		var foundTarget = false;
 		var distance1 = new float();
 		distance1 = Vector3.Distance(targetObj1.transform.position, gameObject.transform.position);
@@ -143,16 +141,16 @@ public class HandleEnemyTank : MonoBehaviour{
 			}
 		}
 		var doRotate = new float();
-		if (foundTarget == (flag)) {
+		if (foundTarget) {
 			// Equal distances pick neither player and drop the target for this frame.
-			if (distance1 < distance2 && handleGameDescriptorComponent.player1Active == flag) {
+			if (distance1 < distance2 && handleGameDescriptorComponent.player1Active) {
 				validTargetNr = 1;
 				var diffVector = new Vector3();
 				diffVector = (targetObj1.transform.position) - (gameObject.transform.position);
 				validTargetVector = diffVector.normalized;
 				validTargetPosition = targetObj1.transform.position;
 			}else {
-				if (distance2 < distance1 && handleGameDescriptorComponent.player2Active == flag) {
+				if (distance2 < distance1 && handleGameDescriptorComponent.player2Active) {
 					validTargetNr = 2;
 					var diffVector2 = new Vector3();
 					diffVector2 = (targetObj2.transform.position) - (gameObject.transform.position);
@@ -162,7 +160,7 @@ public class HandleEnemyTank : MonoBehaviour{
 					foundTarget = false;
 				}
 			}
-			if (foundTarget == (flag)) {
+			if (foundTarget) {
 				var currAngle = new float();
 				currAngle = gameObject.transform.rotation.eulerAngles.y;
 				var angleTarget = new float();

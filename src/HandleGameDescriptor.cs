@@ -2081,8 +2081,6 @@ public class HandleGameDescriptor : MonoBehaviour
 		float dist=0.0f;
 		RaycastHit hit=new RaycastHit();
 		
-		bool val=true;
-		
 		if(ufoBomb1Active)
 		{
 			//handle ufo bomb
@@ -2138,7 +2136,7 @@ public class HandleGameDescriptor : MonoBehaviour
 		
 		//UFO STATE MACHINE
 		
-		if(ufoActive==val)
+		if(ufoActive)
 		{
 			
 			//handle sounds for ufo

@@ -79,11 +79,9 @@ public class HandleGamePlaythroughGuid2 : MonoBehaviour {
 	}
 
 	public virtual void ReportLevelComplete () {
-		bool YES = true;
-
 		// A completed level is reported when either score or stat uploads are enabled.
-		if (enableScoreUploads == YES ||
-			enableStatUploads == YES) {
+		if (enableScoreUploads ||
+			enableStatUploads) {
 			bool isPlayer1Active = handleGameDescriptorComponent.CheckPlayerActive(1);
 			bool isPlayer2Active = handleGameDescriptorComponent.CheckPlayerActive(2);
 			// If neither player is active, numOfPlayers stays 0 and is sent as such.
@@ -115,11 +113,9 @@ public class HandleGamePlaythroughGuid2 : MonoBehaviour {
 	} // ReportLevelComplete
 	
 	public virtual void ReportPlayerDeath (int playerNr) {
-		bool YES = true;
-
 		// Deaths are reported only when stat uploads are enabled; the score flag alone is not
 		// enough.
-		if (enableStatUploads == YES) {
+		if (enableStatUploads) {
 			int currLevel = handleGameDescriptorComponent.currLevel;
 			// Positions are sent as "x|y|z", for example "1.5|0|-3.2"; both player objects must
 			// exist or this throws.
@@ -137,19 +133,15 @@ public class HandleGamePlaythroughGuid2 : MonoBehaviour {
 	} // ReportPlayerDeath
 	
 	public virtual void ReportGameCompleted () {
-		bool YES = true;
-
 		// Game completion carries only the three ids, with no level or time.
-		if (enableStatUploads == YES) {
+		if (enableStatUploads) {
 			string url = "http://www.reports.example/tank_crush_v1_0pa0/tcreport.php?co=gc" + "&pl="+plGuid + "&ss="+seGuid + "&gg="+pltGuid;
 			StartCoroutine(WwwUploadCoroutine (url));
 		} // us
 	} // ReportGameCompleted
 
 	public virtual void ReportGameFailed () {
-		bool YES = true;
-		
-		if (enableStatUploads == YES) {
+		if (enableStatUploads) {
 			int currLevel = handleGameDescriptorComponent.currLevel;
 			float elapsedTime = handleGameDescriptorComponent.GetElapsedTime();
 
@@ -166,11 +158,9 @@ public class HandleGamePlaythroughGuid2 : MonoBehaviour {
 	} // ReportGameFailed
 
 	public virtual void ReportPlayer2Spawn () {
-		bool YES = true;
-		
 		// Like ReportLevelComplete, either flag enables this report.
-		if (enableScoreUploads == YES ||
-			enableStatUploads == YES) {
+		if (enableScoreUploads ||
+			enableStatUploads) {
 			int currLevel = handleGameDescriptorComponent.currLevel;
 			float elapsedTime = handleGameDescriptorComponent.GetElapsedTime();
 			
@@ -188,10 +178,8 @@ public class HandleGamePlaythroughGuid2 : MonoBehaviour {
 	} // ReportPlayer2Spawn
 
 	public virtual void ReportPlayer2Despawn () {
-		bool YES = true;
-		
-		if (enableScoreUploads == YES ||
-			enableStatUploads == YES) {
+		if (enableScoreUploads ||
+			enableStatUploads) {
 			int currLevel = handleGameDescriptorComponent.currLevel;
 			float elapsedTime = handleGameDescriptorComponent.GetElapsedTime();
 			

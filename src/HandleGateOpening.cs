@@ -25,9 +25,8 @@ public class HandleGateOpening : MonoBehaviour {
 	} // Update
 
 	public virtual void OpenGate () {
-		bool YES = true;
 		// Guards against replaying the animation and sound on repeated calls.
-		if (isGateOpen == YES) return;
+		if (isGateOpen) return;
 
 		// The sound is skipped when global sfx is off, but the gate still opens.
 		if (handleGameDescriptorComponent.GetGlobalSfxSetting()) {

@@ -70,15 +70,11 @@ public class HandlePauseScreenUI : MonoBehaviour
 	//
 	public virtual void Update ()
 	{
-		bool
-			isTrue;
-
-		isTrue = true;
 		// pauseMenuActive tracks the last seen pause state, so showing and hiding run once per
 		// change, not on every frame.
 		if (!gameDescScript.isGamePaused)
 		{
-			if (pauseMenuActive == isTrue)
+			if (pauseMenuActive)
 			{
 				pauseMenuActive = false;
 				HidePauseMenu();
@@ -86,7 +82,7 @@ public class HandlePauseScreenUI : MonoBehaviour
 		}
 		else
 		{
-			if (gameDescScript.isGamePaused == isTrue && !pauseMenuActive)
+			if (gameDescScript.isGamePaused && !pauseMenuActive)
 			{
 				pauseMenuActive = true;
 				// Each new pause opens on Continue, and the player 2 choice starts as a copy of
@@ -129,7 +125,7 @@ public class HandlePauseScreenUI : MonoBehaviour
 			{
 				if (menuIndex == 1)
 				{	// Add/Remove 2nd player
-					if (player2ActiveCopy == isTrue)
+					if (player2ActiveCopy)
 					{
 						player2ActiveCopy = false;
 					}
@@ -145,13 +141,13 @@ public class HandlePauseScreenUI : MonoBehaviour
 					SaveSettings();
 					// Player 2 changes apply only on Continue, by comparing the copy with the live
 					// flag, so toggling twice has no effect.
-					if (player2ActiveCopy == isTrue && !gameDescScript.player2Active) // Add player 2
+					if (player2ActiveCopy && !gameDescScript.player2Active) // Add player 2
 					{
 						handleGamePlaythroughGuidComponent2.ReportPlayer2Spawn();
 						gameDescScript.player2Active = true;
 						gameDescScript.SpawnPlayer(2);
 					}
-					else if (!player2ActiveCopy && gameDescScript.player2Active == isTrue) // Remove player 2
+					else if (!player2ActiveCopy && gameDescScript.player2Active) // Remove player 2
 					{
 						handleGamePlaythroughGuidComponent2.ReportPlayer2Despawn();
 						gameDescScript.player2Active = false;
@@ -162,7 +158,7 @@ public class HandlePauseScreenUI : MonoBehaviour
 				}
 				else if (menuIndex == 3)
 				{	// Music on/off
-					if (musicIsOn == isTrue)
+					if (musicIsOn)
 					{
 						musicIsOn = false;
 					}
@@ -182,7 +178,7 @@ public class HandlePauseScreenUI : MonoBehaviour
 				}
 				else if (menuIndex == 4)
 				{	// SFX on/off
-					if (sfxIsOn == isTrue)
+					if (sfxIsOn)
 					{
 						sfxIsOn = false;
 					}
@@ -319,14 +315,11 @@ public class HandlePauseScreenUI : MonoBehaviour
 	/// </summary>
 	public virtual void UpdatePauseMenuState ()
 	{
-		bool
-			isTrue;
 		GUITexture
 			tex = null;
 
-		isTrue = true;
 		tex = (GUITexture)GameObject.Find("pause_pl2ActiveTexture").GetComponent(typeof(GUITexture));
-		if (player2ActiveCopy == isTrue)
+		if (player2ActiveCopy)
 		{
 			if (menuIndex == 1)
 			{

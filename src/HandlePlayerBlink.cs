@@ -10,8 +10,7 @@ public class HandlePlayerBlink : MonoBehaviour {
 	/// false, so the two alternate.
 	/// </summary>
 	public virtual void ShowBlink (bool flag) {
-		bool YES = true;
-		if (isHitGobj == YES) {
+		if (isHitGobj) {
 			gameObject.renderer.enabled = flag;
 		}
 		else {

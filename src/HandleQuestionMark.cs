@@ -23,17 +23,15 @@ public class HandleQuestionMark : MonoBehaviour {
 	/// time.
 	/// </summary>
 	public virtual void Update () {
-		bool YES = true;
-
-		if (handleGameDescriptorComponent.isGamePaused == YES ||
-		    handleGameDescriptorComponent.isWarping == YES) {
+		if (handleGameDescriptorComponent.isGamePaused ||
+		    handleGameDescriptorComponent.isWarping) {
 			return;
 		}
 		
 		float deltaTime = Time.deltaTime;
 		
 		// counting down now
-		if (isPicked == YES) {
+		if (isPicked) {
 			// Destroyed on the first frame after the remaining time goes below zero, about 3
 			// seconds after pickup.
 			if (currDuration >= 0) {

@@ -44,8 +44,6 @@ public class HandleSettingsScreenUI : MonoBehaviour
 
 	public virtual void Update ()
 	{
-		bool
-			isTrue;
 		float
 			time;
 		float
@@ -53,7 +51,6 @@ public class HandleSettingsScreenUI : MonoBehaviour
 		Color
 			col;
 
-		isTrue = true;
 		time = Time.time;
 		vol = default(float);
 		if (!levelIsLoading)
@@ -62,7 +59,7 @@ public class HandleSettingsScreenUI : MonoBehaviour
 			// shown only while it is.
 			if (!handleGfxComponent._showWindow)
 			{
-				if (Screen.showCursor == isTrue)
+				if (Screen.showCursor)
 				{
 					Screen.showCursor = false;
 				}
@@ -179,7 +176,7 @@ public class HandleSettingsScreenUI : MonoBehaviour
 					}
 					else if (menuIndex == 1)
 					{	// Music on/off
-						if (musicIsOn == isTrue)
+						if (musicIsOn)
 						{
 							musicIsOn = false;
 						}
@@ -190,7 +187,7 @@ public class HandleSettingsScreenUI : MonoBehaviour
 					}
 					else if (menuIndex == 3)
 					{	// SFX on/off
-						if (sfxIsOn == isTrue)
+						if (sfxIsOn)
 						{
 							sfxIsOn = false;
 						}

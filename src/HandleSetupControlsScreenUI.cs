@@ -58,13 +58,9 @@ public class HandleSetupControlsScreenUI : MonoBehaviour
 
 	public virtual void Update ()
 	{
-		bool
-			isTrue;
-
-		isTrue = true;
 		if (!levelIsLoading)
 		{
-			if (player1Joined == isTrue)
+			if (player1Joined)
 			{
 				if (cInput.GetButton("P1_Start"))
 				{
@@ -108,7 +104,7 @@ public class HandleSetupControlsScreenUI : MonoBehaviour
 			GUITexture go = null;
 			if (cInput.GetButtonUp("P1_Fire") || cInput.GetButtonUp("P1_TurretFire"))
 			{
-				if (player1Joined == isTrue)
+				if (player1Joined)
 				{
 					player1Joined = false;
 					go = (GUITexture)GameObject.Find("player1_join_texture").GetComponent(typeof(GUITexture));
@@ -128,7 +124,7 @@ public class HandleSetupControlsScreenUI : MonoBehaviour
 			if (cInput.GetButtonUp("P2_Fire"))
 			{
 				go = (GUITexture)GameObject.Find("player2_join_texture").GetComponent(typeof(GUITexture));
-				if (player2Joined == isTrue)
+				if (player2Joined)
 				{
 					player2Joined = false;
 					go.texture = player2JoinTexture;

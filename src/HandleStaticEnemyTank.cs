@@ -93,7 +93,6 @@ public class HandleStaticEnemyTank : MonoBehaviour
 
 	public void HandleStateScan(float currDelta)
 	{
-		bool isTrue = true;
 		bool isVisibleTarget = false;
 		// 1000 stands for an absent tank and is beyond the 6-unit sensor range.
 		float targetDist1 = 1000;
@@ -140,16 +139,16 @@ public class HandleStaticEnemyTank : MonoBehaviour
 
 		float turretRotateValue = 0;
 
-		if(isVisibleTarget == isTrue) {
+		if(isVisibleTarget) {
 			// Equal distances, or a nearer tank whose player is inactive, produce no target this
 			// frame.
-			if(targetDist1 < targetDist2 && handleGameDescriptorComponent.player1Active == isTrue) {
+			if(targetDist1 < targetDist2 && handleGameDescriptorComponent.player1Active) {
 				validTargetNr = 1;
 				Vector3 toValidTargetVector = targetObj1.transform.position - gameObject.transform.position;
 				validTargetVector = toValidTargetVector.normalized;
 				validTargetPosition = targetObj1.transform.position;
 	        }
-	        else if(targetDist2 < targetDist1 && handleGameDescriptorComponent.player2Active == isTrue) {
+	        else if(targetDist2 < targetDist1 && handleGameDescriptorComponent.player2Active) {
 				validTargetNr = 2;
 				Vector3 toValidTargetVector = targetObj2.transform.position - gameObject.transform.position;
 				validTargetVector = toValidTargetVector.normalized;
@@ -159,7 +158,7 @@ public class HandleStaticEnemyTank : MonoBehaviour
 				isVisibleTarget = false;
 			}
 	    
-			if(isVisibleTarget == isTrue) {
+			if(isVisibleTarget) {
 		        float currTur1RotY = tankTurret.transform.rotation.eulerAngles.y;
 		        float tarDeg1 = 0;
 				// The angle is measured from -forward and mapped to 0..360 by the sign of the
