@@ -37,8 +37,8 @@ Instantiate(playerExplosion, collisionInfo.gameObject.transform.position, collis
 // Score values by target: turrets 50, static tanks 100, enemy tanks 200, spiral eyes 500.
 handleGameDescriptorComponent.DisplayScore(50, collisionInfo.gameObject.transform);
 handleGameDescriptorComponent.ScoreEnemyTurretHit(shooterID);
-var shootingtTurretComponent = (HandleRotatingTurretShootingAim)collisionInfo.gameObject.GetComponent(typeof(HandleRotatingTurretShootingAim));
-shootingtTurretComponent.HandleBulletHit(shooterID);
+var shootingTurretComponent = (HandleRotatingTurretShootingAim)collisionInfo.gameObject.GetComponent(typeof(HandleRotatingTurretShootingAim));
+shootingTurretComponent.HandleBulletHit(shooterID);
 } else {
 if (collisionInfo.tag == "enemyMissileTurretRotate") {
 Instantiate(playerExplosion, collisionInfo.gameObject.transform.position, collisionInfo.gameObject.transform.rotation);

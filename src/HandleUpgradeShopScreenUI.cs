@@ -134,8 +134,8 @@ public class HandleUpgradeShopScreenUI : MonoBehaviour
 					{
 						p1_gun_rot_level++;
 						p1_stars = p1_stars - 2;
-						GUITexture p1_fun_rotation_level = (GUITexture) GameObject.Find("pl1_gun_rot_level").GetComponent(typeof(GUITexture));
-						p1_fun_rotation_level.texture = bars[p1_gun_rot_level] as Texture;
+						GUITexture p1_gun_rotation_level = (GUITexture) GameObject.Find("pl1_gun_rot_level").GetComponent(typeof(GUITexture));
+						p1_gun_rotation_level.texture = bars[p1_gun_rot_level] as Texture;
 					}
 				}
 				else if (pl1_menuIndex == 1)
@@ -273,8 +273,8 @@ public class HandleUpgradeShopScreenUI : MonoBehaviour
 					{
 						p2_gun_rot_level++;
 						p2_stars = p2_stars - 2;
-						GUITexture p2_fun_rotation_level = (GUITexture) GameObject.Find("pl2_gun_rot_level").GetComponent(typeof(GUITexture));
-						p2_fun_rotation_level.texture = bars[p2_gun_rot_level] as Texture;
+						GUITexture p2_gun_rotation_level = (GUITexture) GameObject.Find("pl2_gun_rot_level").GetComponent(typeof(GUITexture));
+						p2_gun_rotation_level.texture = bars[p2_gun_rot_level] as Texture;
 					}
 				}
 				else if (pl2_menuIndex == 1)
@@ -383,23 +383,23 @@ public class HandleUpgradeShopScreenUI : MonoBehaviour
 	public virtual void  DrawLevelNumber()
 	{
 		Texture theLevelFontNr = null;
-		int[] num = new int[2];
+		int[] levelNrTextPixelPos = new int[2];
 		// The level is split into two digits, e.g. 23 gives Tens 2 and Units 3. Both index
 		// ListOfLevelFontNumbers, so the level must stay within 0..99 and the array needs entries
 		// 0..9.
 		int Tens = currLevel / 10;
 		int Units = currLevel % 10;
 		// This converts the GUIText viewport position to screen pixels.
-		num[0] = (int) (levelNrText.transform.position.x * gameCamera.pixelWidth + levelNrText.pixelOffset.x);
+		levelNrTextPixelPos[0] = (int) (levelNrText.transform.position.x * gameCamera.pixelWidth + levelNrText.pixelOffset.x);
 		// Viewport y grows upward but GUI drawing y grows downward, hence the 1 - y flip.
-		num[1] = (int) ((1F - levelNrText.transform.position.y) * gameCamera.pixelHeight - levelNrText.pixelOffset.y);
+		levelNrTextPixelPos[1] = (int) ((1F - levelNrText.transform.position.y) * gameCamera.pixelHeight - levelNrText.pixelOffset.y);
 		theLevelFontNr = ListOfLevelFontNumbers[Tens];
-		Graphics.DrawTexture(new Rect(num[0], num[1], theLevelFontNr.width, theLevelFontNr.height), theLevelFontNr);
+		Graphics.DrawTexture(new Rect(levelNrTextPixelPos[0], levelNrTextPixelPos[1], theLevelFontNr.width, theLevelFontNr.height), theLevelFontNr);
 		// The units digit is drawn directly right of the tens digit, offset by the tens texture's
 		// width.
-		num[0] = num[0] + theLevelFontNr.width;
+		levelNrTextPixelPos[0] = levelNrTextPixelPos[0] + theLevelFontNr.width;
 		theLevelFontNr = ListOfLevelFontNumbers[Units];
-		Graphics.DrawTexture(new Rect(num[0], num[1], theLevelFontNr.width, theLevelFontNr.height), theLevelFontNr);
+		Graphics.DrawTexture(new Rect(levelNrTextPixelPos[0], levelNrTextPixelPos[1], theLevelFontNr.width, theLevelFontNr.height), theLevelFontNr);
 	}
 
 	public virtual void  LoadPlayer1Prefs()
